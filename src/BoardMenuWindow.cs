@@ -3,16 +3,12 @@ using System.Linq;
 
 using Alvanix;
 using Alvanix.rLib;
-using Alvanix.Scene;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.HighLevel.UI;
-using Sce.PlayStation.HighLevel.GameEngine2D;
-using Sce.PlayStation.HighLevel.GameEngine2D.Base;
-using Sce.PlayStation.HighLevel.Model;
 
 using JaldaVel.Data;
 
@@ -26,7 +22,7 @@ namespace JaldaVel
 	public class BoardMenuWindow : IMenuWindow
 	{
 		private rResourceTag _resTag = new rResourceTag("Board");
-		private rDatabase<DungeonData> _dungeonDB;
+		private rDatabase<Data.DungeonData> _dungeonDB;
 
 		private List<DungeonID> _dungeonList = new List<DungeonID>();
 
@@ -72,13 +68,13 @@ namespace JaldaVel
 
 		public bool Create()
 		{
-			_dungeonDB = new rDatabase<DungeonData>(DungeonData.CreateDB);
+			_dungeonDB = new rDatabase<Data.DungeonData>(Data.DungeonData.CreateDB);
 			_dungeonDB.LoadDataSync(_resTag.Get<rResourceFile>("database/Dungeon.dat"));
 
 			List<string> conts = new List<string>();
 			for (int i = 0; i < _dungeonDB.Length; i++)
 			{
-				DungeonData data = _dungeonDB.GetData(i);
+				Data.DungeonData data = _dungeonDB.GetData(i);
 				// A negative trophy value leaves the dungeon off the list. _dungeonList maps each
 				// row of the list to its DungeonID.
 				if (0 <= (int)data.Trophy)
@@ -141,9 +137,9 @@ namespace JaldaVel
 			{
 				case State.Top:
 
-					// The explain text is rebuilt every frame for the dungeon at CursorNo / 2 in
+					// The explain text is rebuilt every frame for the dungeon at CursorNo in
 					// _dungeonList.
-					_explainWindow.SetItemText(GameMain.I.TextManager.GetText(TextC.RankingItemExplain, GameMain.I.TextManager.GetText(_dungeonDB.GetData((int)_dungeonList[_window.CursorNo / 2]).Name)));
+					_explainWindow.SetItemText(GameMain.I.TextManager.GetText(TextC.RankingItemExplain, GameMain.I.TextManager.GetText(_dungeonDB.GetData((int)_dungeonList[_window.CursorNo]).Name)));
 					_explainWindow.Update(dlt);
 
 					if (_window.IsSelected)

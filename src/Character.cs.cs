@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Alvanix.rLib;
-using Alvanix.rLib.UI;
-using Alvanix.rLib.Data;
 
 namespace JaldaVel
 {

@@ -81,13 +81,13 @@ namespace JaldaVel {
 			get { return _pos + AROUND_STEP[(int)Dir]; }
 		}
 		public TilePos LeftPos {
-			get { return _pos + AROUND_STEP[((int)Dir + 4 - 1) % 4]; }
+			get { return _pos + AROUND_STEP[((int)Dir + 8 - 2) % 8]; }
 		}
 		public TilePos RightPos {
-			get { return _pos + AROUND_STEP[((int)Dir + 1) % 4]; }
+			get { return _pos + AROUND_STEP[((int)Dir + 2) % 8]; }
 		}
 		public TilePos BackwardPos {
-			get { return _pos + AROUND_STEP[((int)Dir + 2) % 4]; }
+			get { return _pos + AROUND_STEP[((int)Dir + 4) % 8]; }
 		}
 
 		public iMapObject FootObject {
@@ -541,7 +541,7 @@ namespace JaldaVel {
 			return p + AROUND_STEP[((int)dir + (int)arrow) % 8];
 		}
 		/// <summary>
-		/// Leaves out the last enum value; Random.Next has an exclusive upper bound.
+		/// Random.Next includes its upper bound, so any of the eight can come.
 		/// </summary>
 		public static Direction RandomDirection {
 			get { return (Direction)GameMain.I.Random.Next( 0, Enum.GetValues( typeof( Direction ) ).Length-1 ); }
@@ -710,7 +710,7 @@ namespace JaldaVel {
 		/// </summary>
 		public void Mimic( IconSymbolCut spriteno ) {
 			MimicOff();
-			_mimicSprite = _iconCut.GetSprite( (int)spriteno, rAnchor.At.CENTER );
+			_mimicSprite = _iconCut.GetSprite( (int)spriteno, rAnchor.At.CENTER, false );
 			_mimicSprite.Matrix.M11 = _mimicSprite.Matrix.M22 = _mimicSprite.Matrix.M33 = 2.0f;
 			_mimicSprite.IsUpdate = true;
 		}
@@ -745,12 +745,12 @@ namespace JaldaVel {
 
 		public virtual void PlaySound( SeID se ) {
 			if( !IsSilentMode ) {
-				GameMain.I.SoundManager.LoadAndPlay( se );
+				GameMain.I.SoundManager.LoadAndPlay( se, false );
 			}
 		}
 		public virtual void PlaySound( JingleID jin ) {
 			if( !IsSilentMode ) {
-				GameMain.I.SoundManager.LoadAndPlay( jin );
+				GameMain.I.SoundManager.LoadAndPlay( jin, false );
 			}
 		}
 

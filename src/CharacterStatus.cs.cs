@@ -1,7 +1,6 @@
 using Alvanix.rLib;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Alvanix.rLib.Data;
 
 namespace JaldaVel
 {

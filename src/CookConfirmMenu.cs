@@ -7,11 +7,8 @@ using Sce.PlayStation.Core.Environment;
 using rUI = Sce.PlayStation.HighLevel.UI;
 
 using Alvanix.rLib;
-using Alvanix.rLib.Graphics;
-using Alvanix.PSIde.PSRandom;
 
 using JaldaVel.Data;
-using JaldaVel.Chara;
 
 
 namespace JaldaVel

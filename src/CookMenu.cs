@@ -8,7 +8,7 @@ namespace JaldaVel
     public class CookMenu : rIRenderer, System.IDisposable, rIActor
     {
         //プロパティ
-        public bool IsReady { get { return _recipeDB.IsLoaded; } }
+        public bool IsReady { get { return _recipeDB.IsLoaded && _spRecipeDB.IsLoaded; } }
         public bool IsVisible
         {
             get { return _isVisible; }
@@ -154,7 +154,7 @@ namespace JaldaVel
                     _recipeCategory.Update(delta);
                     if (_cursorNoBuf != _recipeCategory.CursorNo)
                     {
-                        _explainWindow.SetText(0, (TextEC)((int)TextEC.CookMethodExplain_001 + _recipeCategory.CursorNo));
+                        _explainWindow.SetText(0, (TextEC)((int)TextEC.CookMenuExplain_001 + _recipeCategory.CursorNo));
                         _explainWindow.SetText(1, "");
                         _explainWindow.SetText(2, "");
                         _cursorNoBuf = _recipeCategory.CursorNo;
@@ -162,14 +162,14 @@ namespace JaldaVel
 
                     if(_recipeCategory.IsSelected)
                     {
-                        if (_recipeCategory.SelectNo != (int)CookMethodType.Unknown)
+                        if (_recipeCategory.SelectNo != (int)CookMethodType.Special)
                         {
                             _specialRecipe = false;
                             _recipeList = new RecipeListMenu(
                                 System.Array.FindAll(_recipeDB.DB,
                                     (RecipeData recipe) =>
                                     {
-                                        return ((recipe.Method == (CookMethodType)_recipeCategory.SelectNo) && (recipe.AppearFlag <= GameMain.I.GameData.Scenario.ScenarioFlag));
+                                        return ((recipe.Method == (CookMethodType)_recipeCategory.SelectNo) && ((int)recipe.AppearFlag <= GameMain.I.GameData.Scenario.ScenarioFlag));
                                     }));
 
                             MenuType = Type.RecipeList;
@@ -188,7 +188,7 @@ namespace JaldaVel
                                 System.Array.FindAll(_spRecipeDB.DB,
                                     (SpecialRecipeData recipe) =>
                                     {
-                                        return (recipe.AppearFlag <= GameMain.I.GameData.Scenario.ScenarioFlag);
+                                        return ((int)recipe.AppearFlag <= GameMain.I.GameData.Scenario.ScenarioFlag);
                                     }));
 
                             MenuType = Type.SpRecipeList;
@@ -333,19 +333,19 @@ namespace JaldaVel
 
         private void RecipeCanSelectCheck()
         {
-            for (var method = CookMethodType.Easy; (int)method < (int)CookMethodType.Unknown; method++)
+            for (var method = CookMethodType.Easy; (int)method < (int)CookMethodType.Special; method++)
             {
                 RecipeData[] list = System.Array.FindAll(_recipeDB.DB, (RecipeData recipe) =>
                 {
-                    return ((recipe.Method == method) && (recipe.AppearFlag <= GameMain.I.GameData.Scenario.ScenarioFlag));
+                    return ((recipe.Method == method) && ((int)recipe.AppearFlag <= GameMain.I.GameData.Scenario.ScenarioFlag));
                 });
                 _recipeCategory.SetUsable((int)method, (0 < list.Length));
             }
-            _recipeCategory.SetUsable((int)CookMethodType.Unknown,
+            _recipeCategory.SetUsable((int)CookMethodType.Special,
                 (0 < System.Array.FindAll(_spRecipeDB.DB,
                     (SpecialRecipeData recipe) =>
                     {
-                        return (recipe.AppearFlag <= GameMain.I.GameData.Scenario.ScenarioFlag);
+                        return ((int)recipe.AppearFlag <= GameMain.I.GameData.Scenario.ScenarioFlag);
                     }).Length));
         }
 
@@ -492,7 +492,7 @@ namespace JaldaVel
             var recipe = _list[no];
             returnText[0] = GameMain.I.TextManager.GetText(recipe.Explain);
             var func = recipe.Function[0].Type;
-            if (func == CookFuncType.Count)
+            if (func == CookFuncType.None)
             {
                 returnText[1] = GameMain.I.TextManager.GetText(TextEC.CookExp, recipe.Exp);
                 returnText[2] = " ";
@@ -500,7 +500,7 @@ namespace JaldaVel
             else
             {
                 var param = recipe.Function[0].Param;
-                returnText[1] = GameMain.I.TextManager.GetText((TextEC)(502 + ((int)func - (int)CookFuncType.Heal)), param);
+                returnText[1] = GameMain.I.TextManager.GetText((TextEC)(502 + ((int)func - (int)CookFuncType.AntiPoison)), param);
                 returnText[2] = GameMain.I.TextManager.GetText(TextEC.CookExp, recipe.Exp);
             }
             return returnText;

@@ -7,11 +7,8 @@ using Sce.PlayStation.Core.Environment;
 using rUI = Sce.PlayStation.HighLevel.UI;
 
 using Alvanix.rLib;
-using Alvanix.rLib.Graphics;
-using Alvanix.PSIde.PSRandom;
 
 using JaldaVel.Data;
-using JaldaVel.Chara;
 using JaldaVel.Sound;
 
 
@@ -90,7 +87,7 @@ namespace JaldaVel
 
 				CookFuncType type = _recipe.Function[0].Type;
 				text = new String[3];
-				if (type == CookFuncType.AddCookExp)
+				if (type == CookFuncType.None)
 				{
 					// For experience recipes the experience is granted and shown on the first
 					// page, so no second page is needed.
@@ -325,9 +322,8 @@ namespace JaldaVel
 		/// </summary>
 		public int SetCookExp(int param)
 		{
-			// Exp is assigned, not added to; the level is read afterwards and shown when it is
-			// above 1.
-			Owner.Status.Exp = param;
+			// The level is read after the exp is added and shown when it is above 1.
+			Owner.Status.Exp += param;
 
 			return Owner.Status.Level;
 		}

@@ -7,11 +7,8 @@ using Sce.PlayStation.Core.Environment;
 using rUI = Sce.PlayStation.HighLevel.UI;
 
 using Alvanix.rLib;
-using Alvanix.rLib.Graphics;
-using Alvanix.PSIde.PSRandom;
 
 using JaldaVel.Data;
-using JaldaVel.Chara;
 
 
 namespace JaldaVel
@@ -104,7 +101,7 @@ namespace JaldaVel
 		/// and closes on any button.
 		/// </summary>
 		private bool _haveFood = true;
-		private RecipeData _recipe = null;
+		private RecipeData _recipe;
 
 		/// <summary>
 		/// コンストラクタ
@@ -336,7 +333,7 @@ namespace JaldaVel
 							// icon.
 							for (int i = 0; i < 9; i++)
 							{
-								category[i] = GameMain.I.TextManager.GetText((TextEC)((int)TextEC.CookTypeIngh + i));
+								category[i] = GameMain.I.TextManager.GetText((TextEC)((int)TextEC.FoodCategory_001 + i));
 								int icon = (int)FoodStuffTypeData.sData[i].Icon;
 								category[i] = UIIconType.sData[icon].IconCharacter + category[i];
 							}
@@ -634,7 +631,7 @@ namespace JaldaVel
 			{
 				if (_setFoodID[i] >= 0)
 				{
-					setList[i] = GameMain.I.TextManager.GetText((TextC)((int)TextC.Food + _setFoodID[i]));
+					setList[i] = GameMain.I.TextManager.GetText((TextC)((int)TextC.FoodStuff_001 + _setFoodID[i]));
 				}
 				else if (_setFoodID[i] == -2)
 				{

@@ -1,6 +1,5 @@
 using Alvanix;
 using Alvanix.rLib;
-using Alvanix.Json;
 using JaldaVel.Data;
 
 namespace JaldaVel

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Alvanix;
 using Alvanix.rLib;
-using Alvanix.Json;
-using Alvanix.rLib.Rl3d;
 using JaldaVel.Data;
 
 namespace JaldaVel

@@ -97,7 +97,7 @@ namespace JaldaVel
 		/// <summary>
 		/// ダンジョンのデータ
 		/// </summary>
-		private DungeonData _data;
+		private Data.DungeonData _data;
 
 		/// <summary>
 		/// リソースが読み込み中かどうか
@@ -108,8 +108,10 @@ namespace JaldaVel
 					|| !_animeDataRes.isReady
 					|| !_animeImgRes.isReady
 					|| _battleCharaAnimeDB.IsLoading
+					|| !_theDungeonRes.isReady
+					|| _conditionDB.IsLoading
 					|| _skillDB.IsLoading
-					|| _skillDB.IsLoading
+					|| _trapDB.IsLoading
 					|| ChapmanDB.IsLoading
 					|| !GameMain.I.TextManager.IsReady;
 			}
@@ -159,7 +161,7 @@ namespace JaldaVel
 		public ChapmanID ChapmanID {
 			get{
 				// A negative first entry means the dungeon has no chapman. Otherwise one is picked
-				// from the range [Chapman[0], Chapman[1]) using the game's seeded random, so it
+				// from Chapman[0] to Chapman[1], both included, using the game's seeded random, so it
 				// stays reproducible on replay.
 				if((int)_data.Chapman[0] < 0){
 					return ChapmanID.None;
@@ -214,7 +216,7 @@ namespace JaldaVel
 		/// <summary>
 		/// リソースを読み込む
 		/// </summary>
-		public bool LoadResource( DungeonData data )
+		public bool LoadResource( Data.DungeonData data )
 		{
 			_data = data;
 			_dungeonRes = rResourceManager.I.Get<rBindFile>( "Dungeon.res", "DungeonManager" );
@@ -268,10 +270,10 @@ namespace JaldaVel
 			// or crash still sends the player back to this dungeon's town.
 			GameMain.I.GameData.User.IsDungeonPlaying = true;
 			GameMain.I.GameData.User.Place = _data.Return;
-			GameMain.I.SaveGameSaveData();
+			GameMain.I.SaveGameSaveData(0);
 
 			rResourceManager.I.Set( BattleAnimeDBName, _battleCharaAnimeDB, "DungeonManager" );
-			rResourceManager.I.Set( ConditionDBName, _conditionDB, "DungeonManager" );
+			rResourceManager.I.Set( ConditionDBName, _conditionDB, "Dungeon" );
 			rResourceManager.I.Set( SkillDBName, _skillDB, "DungeonManager" );
 			rResourceManager.I.Set( TrapDBName, _trapDB, "DungeonManager" );
 
@@ -390,7 +392,7 @@ namespace JaldaVel
 			// replaying this floor, not by repeating the floor change.
 			GameMain.I.GameData.User.IsDungeonBreak = false;
 			GameMain.I.GameData.Dungeon.IsFloorTransition = false;
-			GameMain.I.SaveDungeonSaveData();
+			GameMain.I.SaveDungeonSaveData(0);
 
 			IsPlayable = false;
 
@@ -547,7 +549,7 @@ namespace JaldaVel
 								GameMain.I.GameData.User.IsDungeonBreak = true;
 								GameMain.I.GameData.Dungeon.IsFloorTransition = true;
 								GameMain.I.GameData.Player.Copy( _player.PlayerData );
-								GameMain.I.SaveDungeonSaveData();
+								GameMain.I.SaveDungeonSaveData(0);
 								GC.Collect();
 								// Reaching FloorMax counts as clearing the dungeon. The run ends
 								// alive and returns to town instead of building a floor.
@@ -622,7 +624,7 @@ namespace JaldaVel
 								GameMain.I.GameData.Dungeon.ReviveUsedJewel += 30;
 								GameMain.I.GameData.Dungeon.ReviveTimes += 1;
 								Record( DungeonData.ActionType.Revive, 0 );
-								GameMain.I.SaveGameSaveData();
+								GameMain.I.SaveGameSaveData(0);
 								_state = State.WaitRevival;
 							}
 							else{
@@ -637,7 +639,7 @@ namespace JaldaVel
 							GameMain.I.MessageWindow.Close();
 							GameMain.I.DefaultFade.FadeOut( 6 );
 							GameMain.I.SoundManager.StopBgm();
-							GameMain.I.SoundManager.LoadAndPlay( JingleID.jin_lose );
+							GameMain.I.SoundManager.LoadAndPlay( JingleID.jin_lose, false );
 							GameMain.I.GameData.Player.Copy( _player.PlayerData );
 							_state = State.GotoTown;
 						}
@@ -672,7 +674,7 @@ namespace JaldaVel
 						else{
 							GameMain.I.DefaultFade.FadeOut( 6 );
 							GameMain.I.SoundManager.StopBgm();
-							GameMain.I.SoundManager.LoadAndPlay( JingleID.jin_lose );
+							GameMain.I.SoundManager.LoadAndPlay( JingleID.jin_lose, false );
 							GameMain.I.GameData.Player.Copy( _player.PlayerData );
 							_state = State.GotoTown;
 						}
@@ -694,7 +696,7 @@ namespace JaldaVel
 					break;
 				case State.Save:
 					GameMain.I.GameData.User.IsDungeonBreak = true;
-					GameMain.I.SaveDungeonSaveData();
+					GameMain.I.SaveDungeonSaveData(0);
 					GameMain.I.MessageWindow.Clear();
 					GameMain.I.MessageWindow.AddMessageNowait( TextC.System_Break_002, MessageWindow.SetType.PostPageWait );
 					_state = State.GotoTitle;
@@ -713,7 +715,7 @@ namespace JaldaVel
 						{
 							GameMain.I.DefaultFade.FadeOut( 6 );
 							GameMain.I.SoundManager.StopBgm();
-							GameMain.I.SoundManager.LoadAndPlay( JingleID.jin_lose );
+							GameMain.I.SoundManager.LoadAndPlay( JingleID.jin_lose, false );
 						}
 						GameMain.I.GameData.Player.Copy( _player.PlayerData );
 						_state = State.GotoTown;
@@ -736,7 +738,7 @@ namespace JaldaVel
 						TownScene.InitData init = new TownScene.InitData();
 						init.isMap = true;
 						init.place = _data.Return;
-						GameMain.I.SceneManager.JumpScene( SceneID.Town, init );
+						GameMain.I.SceneManager.JumpScene( (int)SceneID.Town, init );
 						return false;
 					}
 					break;
@@ -747,11 +749,11 @@ namespace JaldaVel
 						// a freshly created floor instead of replaying this one.
 						GameMain.I.GameData.User.IsDungeonBreak = true;
 						GameMain.I.GameData.Dungeon.IsFloorTransition = true;
-						GameMain.I.SaveDungeonSaveData();
+						GameMain.I.SaveDungeonSaveData(0);
 						TownScene.InitData init = new TownScene.InitData();
 						init.isMap = false;
 						init.script = _eventScript;
-						GameMain.I.SceneManager.JumpScene( SceneID.Town, init );
+						GameMain.I.SceneManager.JumpScene( (int)SceneID.Town, init );
 						return false;
 					}
 					break;
@@ -762,7 +764,7 @@ namespace JaldaVel
 						// Suspending to title passes false, the same as on death.
 						GameMain.I.GameData.DeathReset(false);
 						GameMain.I.DefaultFade.FadeOut( 1 );
-						GameMain.I.SceneManager.JumpScene( SceneID.Title, init );
+						GameMain.I.SceneManager.JumpScene( (int)SceneID.Title, init );
 						return false;
 					}
 					break;

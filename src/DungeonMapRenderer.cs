@@ -158,11 +158,11 @@ namespace JaldaVel {
 				// shared colour, while IsGraspMap is set; other tiles keep their alpha-zero
 				// colour.
 				if (_map.FootMap.Contains(land)) {
-					color[vidx] = color[vidx + 1] = color[vidx + 2] = color[vidx + 3] = DungeonData.MapLandColor;
+					color[vidx] = color[vidx + 1] = color[vidx + 2] = color[vidx + 3] = Data.DungeonData.MapLandColor;
 					wWide[land.x] = true;
 					hWide[land.y] = true;
 				} else if (isGraspMap) {
-					color[vidx] = color[vidx + 1] = color[vidx + 2] = color[vidx + 3] = DungeonData.MapNotClearLandColor;
+					color[vidx] = color[vidx + 1] = color[vidx + 2] = color[vidx + 3] = Data.DungeonData.MapNotClearLandColor;
 					wWide[land.x] = true;
 					hWide[land.y] = true;
 				}
@@ -171,11 +171,11 @@ namespace JaldaVel {
 
 			foreach (var water in _map.WaterSet) {
 				if (_map.FootMap.Contains(water)) {
-					color[vidx] = color[vidx + 1] = color[vidx + 2] = color[vidx + 3] = DungeonData.MapWaterColor;
+					color[vidx] = color[vidx + 1] = color[vidx + 2] = color[vidx + 3] = Data.DungeonData.MapWaterColor;
 					wWide[water.x] = true;
 					hWide[water.y] = true;
 				} else if (isGraspMap) {
-					color[vidx] = color[vidx + 1] = color[vidx + 2] = color[vidx + 3] = DungeonData.MapNotClearLandColor;
+					color[vidx] = color[vidx + 1] = color[vidx + 2] = color[vidx + 3] = Data.DungeonData.MapNotClearLandColor;
 					wWide[water.x] = true;
 					hWide[water.y] = true;
 				}
@@ -263,20 +263,20 @@ namespace JaldaVel {
 								}
 							}
 							proc(c.Pos, c.Team == Team.Player ?
-								DungeonData.MapPlayerColor : 
+								Data.DungeonData.MapPlayerColor : 
 								c.Team == Team.Neutral ?
-								DungeonData.MapNPCColor :
-								DungeonData.MapEnemyColor);
+								Data.DungeonData.MapNPCColor :
+								Data.DungeonData.MapEnemyColor);
 						}
 					} else {
 						// IsMimic characters show in item colour unless on the player's or neutral
 						// team, and only where visited or with IsGraspEnemy.
 						if (isGraspEnemy || _map.FootMap.Contains(c.Pos)) {
 							proc(c.Pos, c.Team == Team.Player ?
-								DungeonData.MapPlayerColor :
+								Data.DungeonData.MapPlayerColor :
 								c.Team == Team.Neutral ?
-								DungeonData.MapNPCColor :
-								DungeonData.MapItemColor);
+								Data.DungeonData.MapNPCColor :
+								Data.DungeonData.MapItemColor);
 						}
 					}
 				}

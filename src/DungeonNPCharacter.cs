@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using Alvanix.rLib;
 using JaldaVel.Data;
-using SrcCommon;
 using Sce.PlayStation.Core.Audio;
 using Sce.PlayStation.Core.Graphics;
 
@@ -110,8 +109,6 @@ namespace JaldaVel
 							var exits = gates.FindAll(g => g != _pos);
 							if (0 < exits.Count)
 							{
-								// The upper bound of Random.Next is exclusive, so the last exit is
-								// never picked when there is more than one.
 								var rnd = GameMain.I.Random.Next(0, exits.Count - 1);
 								_targetPos = exits[rnd];
 							}

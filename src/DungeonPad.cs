@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Alvanix.rLib;
 using JaldaVel.Data;
-using SceApp;
 
 namespace JaldaVel
 {

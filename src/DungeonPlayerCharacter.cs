@@ -194,7 +194,7 @@ namespace JaldaVel
             Controller.Update();
             #region Trip
             // Hallucination begins on the first frame IsTrip is true. Map objects take random icon
-            // cuts in the range 22–37. Other characters take a random database character whose
+            // cuts in the range 22–38. Other characters take a random database character whose
             // FieldAnime is FieldChara. When IsTrip turns false, all of it is undone.
             if (_trip == false && _status.IsTrip == true)
             {
@@ -208,7 +208,7 @@ namespace JaldaVel
                         do
                         {
                             // Retries until a character with field animation is drawn. This
-                            // requires at least one such ID in the range 1–22.
+                            // requires at least one such ID in the range 1–23.
                             character = GameMain.I.Database.CharacterDB.GetData(rRandom.sCommon.Next(1, 23));
                         } while (character.FieldAnime != FieldAnimeID.FieldChara);
                         chara.Mimic(new FieldCharacterRenderer(chara, character));
@@ -307,7 +307,7 @@ namespace JaldaVel
                                     Message(TextC.Item_HaveNone);
                                     break;
                                 }
-                            case MenuWindow.Action.Exchange: {// 置く
+                            case MenuWindow.Action.Exchange when !(FootObject is ItemObject): {// 置く
                                     if (FootObject != null && FootObject.Type == ObjectType.Event)
                                     {
                                         if (DungeonManager.I.IsReplay || DungeonManager.I.IsLoadingBackup) break;
@@ -323,7 +323,7 @@ namespace JaldaVel
                                     break;
                                 }
                             case MenuWindow.Action.Equip:
-                            case MenuWindow.Action.Remove: {// 装備する、外す
+                            case MenuWindow.Action.EquipOff: {// 装備する、外す
                                     // Uses the index only when it is in range. The inventory may
                                     // have changed since the action was recorded, so an
                                     // out-of-range index leaves item null and nothing is equipped.
@@ -339,7 +339,7 @@ namespace JaldaVel
                             case MenuWindow.Action.Use:
                             case MenuWindow.Action.Throw:
                             case MenuWindow.Action.Shoot:
-                            case MenuWindow.Action.Drop: {// 使う、投げる、撃つ、落とす
+                            case MenuWindow.Action.Put: {// 使う、投げる、撃つ、落とす
                                     ItemObject footObject = null;
                                     IItem item = null;
                                     // A non-negative in-range param1 means an inventory item.
@@ -432,11 +432,11 @@ namespace JaldaVel
                                         case MenuWindow.Action.Throw: {
                                                 if (_status.IsEquip(item) && item.IsCursed)
                                                 {
-                                                    Message(TextC.Item_Throw_05, Name, item.CatalogName);
+                                                    Message(TextC.MessageItem_CurseOff, Name, item.CatalogName);
                                                     PlaySound(JaldaVel.Sound.SeID.se43);
                                                     break;
                                                 }
-                                                Message(TextC.Item_Throw_04, Name, item.Name);
+                                                Message(TextC.MessageItem_Throw, Name, item.Name);
                                                 TilePos step = DirectionStep(Dir);
                                                 TilePos landing;
                                                 // landing is the tile of the first character or
@@ -491,18 +491,18 @@ namespace JaldaVel
                                                 DungeonManager.I.Record(action, Dir);
                                                 yield break;
                                             }
-                                        case MenuWindow.Action.Drop: {
+                                        case MenuWindow.Action.Put: {
                                                 // Cursed equipped items cannot be dropped or thrown.
                                                 // The action ends without recording and without
                                                 // consuming a turn.
                                                 if (_status.IsEquip(item) && item.IsCursed)
                                                 {
-                                                    Message(TextC.Item_Throw_05, Name, item.CatalogName);
+                                                    Message(TextC.MessageItem_CurseOff, Name, item.CatalogName);
                                                     PlaySound(JaldaVel.Sound.SeID.se43);
                                                     break;
                                                 }
                                                 LoseItem(item);
-                                                Message(TextC.Item_Drop_00, Name, item.Name);
+                                                Message(TextC.MessageItem_Put, Name, item.Name);
                                                 if (0 <= action.param1)
                                                 {// インベントリからのアイテムの時はここで落ちてるものを生成する
                                                     footObject = new ItemObject(item, Map);
@@ -515,7 +515,7 @@ namespace JaldaVel
                                     }
                                     break;
                                 }
-                            case MenuWindow.Action.PickUp: {// 拾う
+                            case MenuWindow.Action.Pickup: {// 拾う
                                     MapObjectBase obj = MapManager.GetFootObject(this);
                                     if (obj != null)
                                         obj.OnStep(this, false);
@@ -529,7 +529,7 @@ namespace JaldaVel
                                     DungeonManager.I.Record(action, Dir);
                                     yield break;
                                 }
-                            case MenuWindow.Action.Use_Step: {// 踏みつける
+                            case MenuWindow.Action.Exchange: {// 踏みつける
                                     MapObjectBase obj = MapManager.GetFootObject(this);
                                     if (obj != null && obj is ItemObject)
                                     {
@@ -541,7 +541,7 @@ namespace JaldaVel
                                         IItem item = _status.GetItem(index);
                                         if (_status.IsEquip(item) && item.IsCursed)
                                         {
-                                            Message(TextC.Item_Throw_05, Name, item.CatalogName);
+                                            Message(TextC.MessageItem_CurseOff, Name, item.CatalogName);
                                             PlaySound(JaldaVel.Sound.SeID.se43);
                                             break;
                                         }
@@ -553,8 +553,7 @@ namespace JaldaVel
                                         ItemObject footObject = new ItemObject(item, Map);
                                         MapObjectManager.Add(footObject);
                                         footObject.SetPosition(Pos);
-                                        // The swap is recorded as an Exchange using the inventory
-                                        // index, not as the Use_Step menu action.
+                                        // The swap is recorded as an Exchange with the inventory index.
                                         DungeonManager.I.Record(DungeonData.ActionType.Exchange, index, 0);
                                         yield break;
                                     }
@@ -564,7 +563,7 @@ namespace JaldaVel
                                     yield return false;
                                     break;
                                 }
-                            case MenuWindow.Action.Break: {
+                            case MenuWindow.Action.Save: {
                                     _floor.Break();
                                     yield return false;
                                     break;
@@ -646,7 +645,7 @@ namespace JaldaVel
                         }
                         if (DungeonManager.I.IsLoadingBackup == false)
                         {// 攻撃スクリプト
-                            ChangeStatus(TextD.Battle_ATK_001, new object[] { Name });
+                            ChangeStatus(TextD.Battle_Attack_001, new object[] { Name });
                             GameMain.I.ScriptManager.Attacker = this;
                             GameMain.I.ScriptManager.Target = target;
                             if (atype == AttackType.Sword)
@@ -722,7 +721,7 @@ namespace JaldaVel
                         //平手ターゲットの時は何も記録しなくて良い。
                         if (atype == AttackType.Sword)
                             DungeonManager.I.Record(DungeonData.ActionType.Attack, (int)Dir, 0);
-                        else DungeonManager.I.Record(DungeonData.ActionType.Shoot, (int)Dir, 0);
+                        else if (!chest) DungeonManager.I.Record(DungeonData.ActionType.Shoot, (int)Dir, 0); // a menu shot is already recorded as ShootMenu
                         yield break;
                     }
                     else if (Controller.Talk(ref target))
@@ -1055,13 +1054,13 @@ namespace JaldaVel
                             break;
                         }
                     case CookFuncType.AntiMindControll: {
-                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Attract));
+                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Confusion));
                             yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Seal));
-                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Mimic));
+                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Fear));
                             break;
                         }
                     case CookFuncType.AntiTrip: {
-                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.OutOfControl));
+                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Trip));
                             yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Invisible));
                             break;
                         }
@@ -1075,13 +1074,13 @@ namespace JaldaVel
                     case CookFuncType.AntiBadStatus: {
                             yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Poison));
                             yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Sleep));
-                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Attract));
-                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Rewind));
+                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Confusion));
+                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Forgetting));
                             yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Seal));
-                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Mimic));
-                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.OutOfControl));
+                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Fear));
+                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Trip));
                             yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Invisible));
-                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Taboo));
+                            yield return new FunctionInfo(FunctionType.CookingConditionBlock, ((int)ConditionType.Bind));
                             break;
                         }
                     case CookFuncType.Floating: {

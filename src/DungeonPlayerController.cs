@@ -10,7 +10,7 @@ namespace JaldaVel {
         /// </summary>
         public bool Attack(ref CharacterBase oTarget, ref AttackType oType) {
             if (_chara.Status.IsFear) return false;
-            Direction dir = InputToDirection(_pad.Scan);
+            Direction dir = InputToDirection(_pad.Scan, false);
             AttackType type = AttackType.None;
 
             // A shoot trigger with an arrow equipped wins over any melee input. The out-of-control
@@ -100,7 +100,7 @@ namespace JaldaVel {
                     // 押しっぱなしで連続攻撃
                     if (_isAttacking) return AttackType.Sword;
                     // 方向キーにボタンを重ねた
-                    if (InputToDirection(_pad.Trig) == dir) return AttackType.Sword;
+                    if (InputToDirection(_pad.Trig, false) == dir) return AttackType.Sword;
                 }
             }
 

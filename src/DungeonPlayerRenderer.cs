@@ -1,7 +1,5 @@
 using Alvanix;
-using Alvanix.rLib.Rl3d;
 using Alvanix.rLib;
-using Alvanix.Json;
 using JaldaVel.Data;
 
 namespace JaldaVel

@@ -3,7 +3,7 @@ using JaldaVel.Data;
 using System;
 
 namespace JaldaVel {
-	[rSceneItem(SceneNo.Dungeon)]
+	[rSceneItem(SceneID.Dungeon)]
 	public class DungeonScene : rIScene {
 		public class InitData {
 			public bool isLoad = false;
@@ -13,7 +13,7 @@ namespace JaldaVel {
 			public int floor = 0;
 		}
 		rBindFile _dungeonRes = null;
-		rDatabase<DungeonData> _dungeonDB = null;
+		rDatabase<Data.DungeonData> _dungeonDB = null;
 		DungeonManager _dungeonManager = null;
 
 		bool _isLoad = false;
@@ -84,7 +84,7 @@ namespace JaldaVel {
 			// would hit a null here.
 			_dungeonDB.UnloadData();
 
-			if (GameMain.I.SceneManager.currentSceneNo != SceneNo.DungeonStatus) {
+			if (GameMain.I.SceneManager.currentSceneNo != (int)SceneID.DungeonStatus) {
 				// DungeonStatusに飛ぶ以外はdungeon managerのリソースも切る
 				_dungeonManager.UnloadResource();
 				rResourceManager.I.FreeGroup("Dungeon");
@@ -130,7 +130,7 @@ namespace JaldaVel {
 				return;
 			}
 
-			_dungeonDB = new rDatabase<DungeonData>(DungeonData.CreateDB);
+			_dungeonDB = new rDatabase<Data.DungeonData>(Data.DungeonData.CreateDB);
 			_dungeonDB.LoadDataSync(rResourceManager.I.Get<rResourceFile>("database/Dungeon.dat", "Dungeon"));
 
 			// ダンジョンデータの生成

@@ -274,7 +274,7 @@ namespace JaldaVel
 					DungeonCharacter.sNormalAttack.IsCheckOnly = false;
 					if (!DungeonManager.I.IsLoadingBackup)
 					{
-						if (_status.SkillData.Message != Text.Null)
+						if (0 < (int)_status.SkillData.Message)
 						{ Message(_status.SkillData.Message, Name); }
 						GameMain.I.ScriptManager.Attacker = this;
 						GameMain.I.ScriptManager.Target = target;
@@ -511,7 +511,7 @@ namespace JaldaVel
 					var escape = Pos - (_targetPos - Pos);
 
 					TilePos pos;
-					if (GetPosTowardTarget(escape, stay:false, pos:out pos))
+					if (GetPosTowardTarget(escape, must:false, opos:out pos))
 					{
 						return Move(pos.x, pos.y);
 					}
@@ -520,7 +520,7 @@ namespace JaldaVel
 				{
 					// ターゲットの座標へ移動を行う。
 					TilePos pos;
-					if (GetPosTowardTarget(_targetPos, stay:false, pos:out pos))
+					if (GetPosTowardTarget(_targetPos, must:false, opos:out pos))
 					{
 						return Move(pos.x, pos.y);
 					}
@@ -658,7 +658,7 @@ namespace JaldaVel
 						);
 				this.Attack(
                         DungeonCharacter.sNormalAttack,
-						_status.Sword
+						_status.Sword, null
 						);
 			}
 		}
@@ -677,7 +677,7 @@ namespace JaldaVel
 					for (int i = 0; i < _status.SkillData.Func.Length; ++i)
 					{
 						var func = _status.SkillData.Func[i];
-						if (func.Type != FunctionType.Null)
+						if (func.Type != FunctionType.None)
 						{
 							// A zero Param in skill data means the enemy's own skill parameter is
 							// used. NormalAttack functions get computed damage instead.
@@ -688,14 +688,14 @@ namespace JaldaVel
 							{ func.Param = (short)GetAttackDamage(target, null); }
 
 							DungeonCharacter.sNormalAttack.Initialize(this, target, func, name);
-							this.Attack(DungeonCharacter.sNormalAttack, _status.Sword);
+							this.Attack(DungeonCharacter.sNormalAttack, _status.Sword, null);
 						}
 					}
 					break;
 				case Combination.Random:
 					int count = 0;
 					foreach (var i in _status.SkillData.Func)
-					{ if (i.Type != FunctionType.Null) { ++count; } }
+					{ if (i.Type != FunctionType.None) { ++count; } }
 					// The picked index counts only the non-null entries but indexes the whole
 					// array, so it assumes non-null functions come first.
 					int random = GameMain.I.Random.Next(0, count - 1);
@@ -703,7 +703,7 @@ namespace JaldaVel
 					if (f.Param==0)
 					{ f.Param = _status.EnemyData.Skill.Param; }
 					DungeonCharacter.sNormalAttack.Initialize(this, target, f, name);
-					this.Attack(DungeonCharacter.sNormalAttack, _status.Sword);
+					this.Attack(DungeonCharacter.sNormalAttack, _status.Sword, null);
 					break;
 			}
 		}
@@ -824,7 +824,7 @@ namespace JaldaVel
 				case Ability.Mimic:
 					if (timing == AbilityTiming.Init)
 					{
-						// Picks one of the icon cuts 0..21 or 0..20 as the disguise. While
+						// Picks one of the icon cuts 0..21 as the disguise. While
 						// disguised, the enemy stays fixed and cannot be targeted until its first
 						// attack.
 						int overlap = GameMain.I.Random.Next(0, 21);

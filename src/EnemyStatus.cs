@@ -3,8 +3,8 @@ using Alvanix.rLib;
 
 namespace JaldaVel {
 	public class EnemyStatus : CharacterStatus {
-		public Enemy EnemyData = null;
-		public SkillData SkillData = null;
+		public Enemy EnemyData;
+		public SkillData SkillData;
 		IItem _item = null;
 
 		public override int Hp { get; set; }

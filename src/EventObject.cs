@@ -67,7 +67,7 @@ namespace JaldaVel
             _objectData = data;
             _spriteNo = data.UI;
             _onSearchScript = data.Script;
-            _onStepScript = ResourceID.NONE;
+            _onStepScript = ResourceID.__NONE__;
             Scale = 2.0f;
             _mapColor = rColors.Transparent;
         }
@@ -79,16 +79,16 @@ namespace JaldaVel
             : base(ObjectType.Event, (int)id, map)
         {
             _eventData = data;
-            _spriteNo = IconSymbolCut.NONE;
+            _spriteNo = (IconSymbolCut)(-1);
             // A map event runs its script either on step or on search, never both.
             if (isOnStep)
             {
-                _onSearchScript = ResourceID.NONE;
+                _onSearchScript = ResourceID.__NONE__;
                 _onStepScript = data.Script;
             }
             else
             {
-                _onStepScript = ResourceID.NONE;
+                _onStepScript = ResourceID.__NONE__;
                 _onSearchScript = data.Script;
             }
             Scale = 2.0f;

@@ -893,7 +893,7 @@ namespace JaldaVel
                     isCreateRoom[_middleRoomH.x, _middleRoomH.y + 1] = true;
                 }
             }
-            else if (JudgeRand(100, _data.MiddleRoom))
+            else if (JudgeRand(100, _data.LargeRoom))
             {
                 _largeRoom.x = (short)GetRand(0, divx - 2);
                 _largeRoom.y = (short)GetRand(0, divy - 2);

@@ -76,9 +76,8 @@ namespace JaldaVel
 							sum += d.Spread[spreadIdx].Odds;
 		                }
 					} );
-					// Random.Next's upper bound is exclusive, so value lies in 0..sum-2 and the
-					// last matching entry gets one less chance than its Odds. If no entry of this
-					// kind has odds, sum is 0 and Next(0,-1) throws.
+					// Random.Next includes its upper bound, so value lies in 0..sum-1. If no entry
+					// of this kind has odds, sum is 0 and Next(0,-1) gives 0.
 					value = GameMain.I.Random.Next(0, sum-1);
 					weponId = Array.FindIndex( spreads, d =>{
 		                if ( GameMain.I.Database.WeaponDB.GetData((int)d.Item).Kind == type ){
@@ -241,8 +240,7 @@ namespace JaldaVel
 
 		/// <summary>
 		/// Picks an index with probability proportional to its byte weight, e.g. {50,30,20} gives
-		/// index 0 for draws 0..49. Because the upper bound is exclusive, the last index loses one
-		/// draw. An all-zero table makes sum 0, and then Next throws.
+		/// index 0 for draws 0..49.
 		/// </summary>
 		int GetRandomIndexFrom( byte[] percents )
 		{

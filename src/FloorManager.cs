@@ -304,7 +304,7 @@ namespace JaldaVel
 			foreach (Data.DungeonEventData ed in _dbset.EventData.DB) {
 				// ed.Floor is one-based, hence the - 1. A script id is only run when it is
 				// positive.
-				if (ed.Timing == Data.EventTiming.MoveIn && (ed.Floor - 1) == no && 0 < (int)ed.Script) {
+				if (ed.Timing == Data.EventTiming.Start && (ed.Floor - 1) == no && 0 < (int)ed.Script) {
 					GameMain.I.MessageWindow.Clear();
 					GameMain.I.ScriptManager.LoadAndStart(ed.Script);
 				}

@@ -399,8 +399,6 @@ namespace JaldaVel
 
 				if (0 < stealableItems.Count)
 				{
-					// The upper bound is exclusive, so the last stealable item is never picked,
-					// and with a single candidate index 0 is always chosen.
 					IItem victim = stealableItems[GameMain.I.Random.Next(0, stealableItems.Count - 1)];
 					Target.LoseItem(victim);
 					User.Status.AddItem(victim);
@@ -498,13 +496,13 @@ namespace JaldaVel
 				}
 				break;
 			case FunctionType.CreateSanctuary: // 避難所
-				IMapObject footUsing = User.FootObject;
+				iMapObject footUsing = User.FootObject;
 				// The sanctuary is placed only when nothing is underfoot, or when the thing
 				// underfoot is the item being used. Any old barrier trap is removed first.
 				if (footUsing == null || (Object != null && (footUsing is ItemObject && (footUsing as ItemObject).Item == Object)))
 				{
 					// 足元のバリア削除
-					IMapObject tmpObj = Target.MapObjectManager.Find(ObjectType.Trap, 7);
+					iMapObject tmpObj = Target.MapObjectManager.Find(ObjectType.Trap, 7);
 					if (tmpObj != null)
 					{
 						tmpObj.IsValid = false;

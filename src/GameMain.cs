@@ -241,11 +241,11 @@ namespace JaldaVel
 			TextManager.SetLanguage(lang);
 			if(lang == Language.Japanese)
 			{
-				UIStringTable.UILanguage = UILanguage.Japanese;
+				UIStringTable.UILanguage = Language.Japanese;
 			}
 			else
 			{
-				UIStringTable.UILanguage = UILanguage.English;
+				UIStringTable.UILanguage = Language.English;
 			}
 		}
 
@@ -421,12 +421,11 @@ namespace JaldaVel
 		protected override void Terminate()
 		{
 			TextManager.Dispose();
-			DefaultFont.Dispose();
-			MessageWindow.Dispose();
-			MenuWindow.Dispose();
-			UIPannel.Dispose();
-			EffectManager.Dispose();
-			CostumeManager.Dispose();
+			MessageWindow?.Dispose();
+			MenuWindow?.Dispose();
+			UIPannel?.Dispose();
+			EffectManager?.Dispose();
+			CostumeManager?.Dispose();
 			SoundManager.Dispose();
 			PurchaseManager.Dispose();
 
@@ -434,7 +433,7 @@ namespace JaldaVel
 
 			rGraphicsUtil2D.Dispose();
 
-			rFileManager.CreateInstance();
+			rFileManager.DestroyInstance();
 			rSimpleTask.DestroyInstance();
 			rResourceManager.I.FreeGroup("Common");
 

@@ -4,16 +4,12 @@ using System.Linq;
 
 using Alvanix;
 using Alvanix.rLib;
-using Alvanix.Scene;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Environment;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.HighLevel.UI;
-using Sce.PlayStation.HighLevel.GameEngine2D;
-using Sce.PlayStation.HighLevel.GameEngine2D.Base;
-using Sce.PlayStation.HighLevel.Model;
 
 using JaldaVel.Data;
 

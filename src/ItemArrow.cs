@@ -130,7 +130,7 @@ namespace JaldaVel
 				user.Status.Arrow = null ;	
 				if( user.CurrentRenderer is DungeonPlayerRenderer )
 				{
-					( user.CurrentRenderer as DungeonPlayerRenderer ).ArrowTexture = ResourceID.Id_none ;
+					( user.CurrentRenderer as DungeonPlayerRenderer ).ArrowTexture = ResourceID.__NONE__ ;
 				}
 			}
 			

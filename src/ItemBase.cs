@@ -197,7 +197,7 @@ namespace JaldaVel
         public abstract Boolean Equip( CharacterBase user, Boolean equip );
 
         public virtual IconSymbolCut Symbol { get { return ItemTypeData.sItemTypeData[ (int)Type ].Symbol ; } }
-        public virtual ResourceID Script { get { return ResourceID.Id_none ; } }
+        public virtual ResourceID Script { get { return ResourceID.__NONE__ ; } }
 
 		public static int GetNumberOfItemKind( ItemType type )
 		{

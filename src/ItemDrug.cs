@@ -75,12 +75,12 @@ namespace JaldaVel
 		//******************************************************************
 		public override bool UseEffect(CharacterBase user, int param)
 		{
-			// Every function except PlayAnimation is applied to the user as both the source and
+			// Every function except None is applied to the user as both the source and
 			// the target.
 			foreach (var function in ItemData.Func)
 			{
 				Data.IFunction func = function;
-				if (func.Type == FunctionType.PlayAnimation)
+				if (func.Type == FunctionType.None)
 					continue;
 		
 				AttackInformation atkInfo = new AttackInformation(user, user, func, CatalogName);
@@ -97,7 +97,7 @@ namespace JaldaVel
 			foreach (var function in ItemData.Func)
 			{
 				Data.IFunction func = function;
-				if (func.Type == FunctionType.PlayAnimation)
+				if (func.Type == FunctionType.None)
 					continue;
 		
 				AttackInformation atkInfo = new AttackInformation(pitcher, catcher, func, CatalogName);

@@ -84,7 +84,7 @@ namespace JaldaVel
 			// final check passes.
 			case ItemType.Sword:
 				{
-					if(GameMain.I.Database.WeaponDB.GetData(id).Kind == WeaponType.Sword) {
+					if(GameMain.I.Database.WeaponDB.GetData(id).Kind == ItemType.Sword) {
 						item = new ItemSword(id);
 					}else{
 						type = ItemType.Arrow;

@@ -67,7 +67,7 @@ namespace JaldaVel
 			foreach (var function in ItemData.Func)
 			{
 				Data.IFunction func = function;
-				if (func.Type == FunctionType.PlayAnimation)
+				if (func.Type == FunctionType.None)
 					continue;
 		
 				AttackInformation atkInfo = new AttackInformation(user, user, func, CatalogName);

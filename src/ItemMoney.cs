@@ -66,7 +66,7 @@ namespace JaldaVel
 		public override void Deserialize(Stream src)
 		{
 			base.Deserialize(src);
-			Quantity = rSerializer.DeserializeUInt8(src);
+			Quantity = rSerializer.DeserializeInt32(src);
 		}
 		
 		//******************************************************************

@@ -35,7 +35,7 @@ namespace JaldaVel
         /// </summary>
         public override rVector4 MapColor
         {
-            get { return DungeonData.MapItemColor; }
+            get { return Data.DungeonData.MapItemColor; }
         }
 
         IconSymbolCut _spriteNo;

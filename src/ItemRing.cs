@@ -78,7 +78,7 @@ namespace JaldaVel
 			Ring ring = ItemData ;
 			foreach( Ring.Function rFunc in ring.Func ) {
 				func = ( Data.IFunction )rFunc ;
-				if( func.Type != FunctionType.NonEffect ) {
+				if( func.Type != FunctionType.None ) {
 
 					// A zero parameter is treated as 1 so the sign still turns the effect on or
 					// off, e.g. param -1 gives -1.

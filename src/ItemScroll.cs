@@ -110,14 +110,14 @@ namespace JaldaVel
 		//******************************************************************
 		public override bool UseEffect(CharacterBase user, int param)
 		{
-			// Every function except PlayAnimation is delivered to the current Target through the
+			// Every function except None is delivered to the current Target through the
 			// given executor; a null Target skips delivery.
 			System.Action<IFunction> executeEffect = (func) =>
 			{
 				foreach(var function in ItemData.Func)
 				{
 					Data.IFunction funcForReal = function;
-					if (funcForReal.Type == FunctionType.PlayAnimation)
+					if (funcForReal.Type == FunctionType.None)
 						continue;
 					
 					AttackInformation atkInfo = new AttackInformation(user, Target, funcForReal, CatalogName);

@@ -132,7 +132,7 @@ namespace JaldaVel
 				user.Status.Shield = null ;	
 				if( user.CurrentRenderer is DungeonPlayerRenderer )
 				{
-					( user.CurrentRenderer as DungeonPlayerRenderer ).ShieldTexture = ResourceID.Id_none ;
+					( user.CurrentRenderer as DungeonPlayerRenderer ).ShieldTexture = ResourceID.__NONE__ ;
 				}
 			}
 			

@@ -144,7 +144,7 @@ namespace JaldaVel
 				user.Status.Sword = null ;	
 				if( user.CurrentRenderer is DungeonPlayerRenderer )
 				{
-					(user.CurrentRenderer as DungeonPlayerRenderer).SwordTexture = ResourceID.Id_none ;
+					(user.CurrentRenderer as DungeonPlayerRenderer).SwordTexture = ResourceID.__NONE__ ;
 				}
 			}
 			// Runs even when this sword was not equipped and nothing changed; equipping a cursed

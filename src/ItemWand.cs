@@ -148,7 +148,7 @@ namespace JaldaVel
 			foreach (var function in ItemData.Func)
 			{
 				Data.IFunction func = function;
-				if (func.Type == FunctionType.PlayAnimation)
+				if (func.Type == FunctionType.None)
 					continue;
 		
 				AttackInformation atkInfo = new AttackInformation(user, Target, func, CatalogName);
@@ -165,7 +165,7 @@ namespace JaldaVel
 			foreach (var function in ItemData.Func)
 			{
 				Data.IFunction func = function;
-				if (func.Type == FunctionType.PlayAnimation)
+				if (func.Type == FunctionType.None)
 					continue;
 		
 				AttackInformation atkInfo = new AttackInformation(pitcher, catcher, func, CatalogName);

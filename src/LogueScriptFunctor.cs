@@ -61,7 +61,7 @@ namespace JaldaVel
 				case Function.txt: return TextFunction(script, line);
 				case Function.dungeon: return DungeonFunction(script, line);
 
-				default: return 0;
+				default: line.State = Sentence.EState.Finish; return 0;
 			}
 		}
 
@@ -184,7 +184,8 @@ namespace JaldaVel
 					line.WaitFunc = (sc, ln) =>
 					{
 						bool isEnd = easeX.Add(sc.DeltaTime);
-						// The move ends as soon as either axis reports that it has finished.
+						// Add is true while an axis still moves, so the wait lasts until both
+						// have finished.
 						isEnd |= easeY.Add(sc.DeltaTime);
 
 						Camera.SetOrthographic(easeX.Current, easeX.Current + Camera.OrthoRect.width,
@@ -208,7 +209,7 @@ namespace JaldaVel
 					if(ga < 0) ga = 0;
 					if(b < 0) b = 0;
 
-					GameMain.I.DefaultFade.Color = new rVector4(r, ga, b, 255);
+					GameMain.I.DefaultFade.Color = new rVector4(r / 255f, ga / 255f, b / 255f, 1);
 
 					if(Skip(line)) fade = 0;
 					if(type == Constant.FadeIn)
@@ -462,7 +463,7 @@ namespace JaldaVel
 						initData.isReplay = false;
 						if(0 < floor) initData.isResume = true;
 						initData.floor = floor;
-						GameMain.I.SceneManager.JumpScene((int)SceneType.Dungeon, initData);
+						GameMain.I.SceneManager.JumpScene((int)SceneID.Dungeon, initData);
 					}
 					else
 					{
@@ -526,8 +527,8 @@ namespace JaldaVel
 				default:
 					int n = script.GetParamWithFlagConvert(line, script.Pos++);
 					EffectData effectData = GameMain.I.EffectManager.Get(n);
-					// An unknown effect number ends the command without setting the line's state.
-					if(effectData == null) break;
+					// An unknown effect number ends the command.
+					if(effectData == null) { line.State = Sentence.EState.Finish; break; }
 					switch(type)
 					{
 						case Constant.Target:
@@ -631,7 +632,7 @@ namespace JaldaVel
 
 				case Constant.Player:
 					Constant s = (Constant)script.GetParam(line, script.Pos++);
-					if(s == Constant.Reset)
+					if(s == Constant.Init)
 					{
 						Target.Status.Level = 0;
 						GameMain.I.GameData.DeathReset(true);
@@ -719,6 +720,7 @@ namespace JaldaVel
 					break;
 
 				case Constant.WarehouseItemAdd:
+					line.State = Sentence.EState.Finish;
 					break;
 			}
 
@@ -801,10 +803,7 @@ namespace JaldaVel
 
 								case Constant.Image:
 									IconSymbolCut imageSymbol = (IconSymbolCut)script.GetParam(line, script.Pos++);
-									// Peeks one slot past the current position without advancing
-									// it, so the z parameter stays unconsumed in the read
-									// position.
-									int z = script.GetParamWithFlagConvert(line, (script.Pos + 1));
+									int z = script.GetParamWithFlagConvert(line, script.Pos++);
 									EventObject objectImage = new EventObject(id, imageSymbol, z, Map);
 									this.MapObjectManager.Add(objectImage);
 									target = objectImage;
@@ -1204,6 +1203,7 @@ namespace JaldaVel
 					break;
 
 				case Constant.Attacker:
+					line.State = Sentence.EState.Finish;
 					break;
 			}
 

@@ -578,11 +578,11 @@ namespace JaldaVel
 		/// </summary>
 		private MapchipDataInfo GetMapchipDataInfo(int mapID)
 		{
-			rDatabase<MapData> db = GameMain.I.Database.MapDB;
+			rDatabase<Data.MapData> db = GameMain.I.Database.MapDB;
 			int column = -1;
 			int row = -1;
 			for (int i = 0; i < db.Length; i++) {
-				MapData data = db.GetData(i);
+				Data.MapData data = db.GetData(i);
 				for (int j = 0; j < data.MapFiles.Length; j++) {
 					if (data.MapFiles[j] != mapID)	continue;
 					column = i;

@@ -113,7 +113,7 @@ namespace JaldaVel
         }
 
         /// <summary>
-        /// rIActor.Renderer
+        /// iMapObject.Renderer
         /// </summary>
         public rIRenderer Renderer
         {

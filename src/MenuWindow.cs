@@ -57,13 +57,13 @@ namespace JaldaVel
             parent.GetFontRect(registNo, out font);
             parent.SetFontPosition(registNo, (rect.Width - font.width) / 2, 0);
 
-            var pagebtn = GameMain.I.UISprite.GetData((int)UIParts.PageL);
+            var pagebtn = GameMain.I.UISprite.GetData((int)CommonUICut.LeftPage);
 
             //ページめくりパーツ生成
             _pageLeft = new UIButton();
-            _pageLeft.SetSprite(GameMain.I.UISprite, (int)UIParts.PageL, (rAnchor.At)((int)rAnchor.HPos.Right | (int)rAnchor.VPos.Bottom), -50f);
+            _pageLeft.SetSprite(GameMain.I.UISprite, (int)CommonUICut.LeftPage, (rAnchor.At)((int)rAnchor.HPos.Right | (int)rAnchor.VPos.Bottom), -50f);
             _pageRight = new UIButton();
-            _pageRight.SetSprite(GameMain.I.UISprite, (int)UIParts.PageR, (rAnchor.At)((int)rAnchor.HPos.Left | (int)rAnchor.VPos.Bottom), -50f);
+            _pageRight.SetSprite(GameMain.I.UISprite, (int)CommonUICut.RightPage, (rAnchor.At)((int)rAnchor.HPos.Left | (int)rAnchor.VPos.Bottom), -50f);
 
             //文字の位置より下に配置
             _pageLeft.SetPosition(rect.x, rect.y + rect.height / 2 + _parent.Padding.y, 0);
@@ -178,7 +178,7 @@ namespace JaldaVel
 
                 _isVisible = value;
                 if(value) {
-                    GameMain.I.RootLayer.Regist((rIRenderer)this, (int)RenderLayer.Menu, "MenuWindow");
+                    GameMain.I.RootLayer.Regist((rIRenderer)this, LayerID.Menu, "MenuWindow");
                 }
                 else {
                     GameMain.I.RootLayer.Remove((rIRenderer)this);

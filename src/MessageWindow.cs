@@ -4,7 +4,6 @@ using Sce.PlayStation.HighLevel.UI;
 using Alvanix.rLib;
 using JaldaVel.Data;
 using JaldaVel.Sound;
-using JaldaVel.Setting;
 
 namespace JaldaVel
 {
@@ -371,11 +370,11 @@ namespace JaldaVel
 						// on. Each press plays a different sound.
 						if( !firstmsg.dispEase.IsEnd ) {
 							firstmsg.DisplayAllText();
-							GameMain.I.SoundManager.LoadAndPlay( Def.Cursor, false );
+							GameMain.I.SoundManager.LoadAndPlay( Sound.Def.Cursor, false );
 						}
 						else {
 							isBusy = false;
-							GameMain.I.SoundManager.LoadAndPlay( Def.Page, false );
+							GameMain.I.SoundManager.LoadAndPlay( Sound.Def.Page, false );
 						}
 					}
 					break;
@@ -384,7 +383,7 @@ namespace JaldaVel
 					if (IsNext) {
 						if( !firstmsg.dispEase.IsEnd ) {
 							firstmsg.DisplayAllText();
-							GameMain.I.SoundManager.LoadAndPlay( Def.Cursor, false );
+							GameMain.I.SoundManager.LoadAndPlay( Sound.Def.Cursor, false );
 						}
 						else {
 							// cnt is the number of slots ahead of the active one. The loop below
@@ -404,7 +403,7 @@ namespace JaldaVel
 								_message.Enqueue(f);
 							}
 							isBusy = false;
-							GameMain.I.SoundManager.LoadAndPlay( Def.Page, false );
+							GameMain.I.SoundManager.LoadAndPlay( Sound.Def.Page, false );
 						}
 					}
 					break;

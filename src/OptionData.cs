@@ -130,20 +130,20 @@ namespace JaldaVel
 
         public void Serialize(Stream dest)
         {
-            // Bumped to 1 when the battle view byte was appended; Deserialize reads that byte only
-            // for version 1.
-            Version = 1;
+            // Version 1 appended the battle view byte and 2 the step move flag; Deserialize reads
+            // each only from that version on.
+            Version = 2;
             rSerializer.Serialize(dest, this);
             rSerializer.Serialize(dest, (byte)Language);
             rSerializer.Serialize(dest, Bgm);
             rSerializer.Serialize(dest, Se);
             rSerializer.Serialize(dest, StepAttack);
-			// Field order here must match Deserialize exactly; StepMove is not written, so it
-			// keeps its prior value after a load.
+			// Field order here must match Deserialize exactly.
 			rSerializer.Serialize(dest, IsCusual);
             rSerializer.Serialize(dest, (byte)Cosutume);
 			
 			rSerializer.Serialize(dest, (byte)BattleViewMode) ;
+			rSerializer.Serialize(dest, StepMove);
         }
 
         public void Deserialize(Stream src)
@@ -160,8 +160,11 @@ namespace JaldaVel
             Cosutume = (CostumeType)rSerializer.DeserializeUInt8(src);
 
 			// Version 0 data has no battle view byte, so BattleViewMode keeps its current value.
-			if( Version == 1 ) {
+			if( 1 <= Version ) {
 				BattleViewMode = (BattleView)rSerializer.DeserializeUInt8( src ) ;
+			}
+			if( 2 <= Version ) {
+				StepMove = rSerializer.DeserializeBool( src );
 			}
         }
 

@@ -122,7 +122,7 @@ namespace JaldaVel
 				{
 					// ウインドウを開く
 					MenuWindow window = GameMain.I.MenuWindow;
-					window.Open(this, type);
+					window.Open(this, type, false);
 					GameMain.I.MessageWindow.Close();
 					
 					// ウインドウを閉じるまで待つ
@@ -141,7 +141,7 @@ namespace JaldaVel
 					{
 						case MenuWindow.Action.None:
 							break;
-						case MenuWindow.Action.Select:
+						case MenuWindow.Action.NoItem:
 							break;
 						case MenuWindow.Action.Cancel:
 							break;
@@ -149,19 +149,19 @@ namespace JaldaVel
 						case MenuWindow.Action.Throw:
 						{
 							IItem item = null;
-							// A negative param1 means no item was chosen; Use is passed true for
-							// use and false for throw.
+							// A negative param1 means no item was chosen; IItem.Use has no
+							// throw form, so a throw does nothing here.
 							if(0 <= data.param1)
 								item = PlayerData.Items[data.param1];
 							
 							if(item == null)
 								Message(Data.TextC.Item_HaveNone);
-							else
-								item.Use(this, data.action == MenuWindow.Action.Use);
+							else if(data.action == MenuWindow.Action.Use)
+								item.Use(this);
 							
 							break;
 						}
-						case MenuWindow.Action.Drop:
+						case MenuWindow.Action.Put:
 						{
 							if (0 <= data.param1)
 							{
@@ -172,7 +172,7 @@ namespace JaldaVel
 							break;
 						}
 
-						case MenuWindow.Action.Break:
+						case MenuWindow.Action.Save:
 						{
 							if (_townManager != null)
 							{
@@ -194,6 +194,9 @@ namespace JaldaVel
 						if (target != null && target.TalkScript > 0)
 						{
 							// 吹き出し表示
+							// Target stays the player (the town's warehouse and cooking act on
+							// it); the talker is the Attacker, as in the dungeon.
+							GameMain.I.ScriptManager.Attacker = this;
 							GameMain.I.ScriptManager.LoadAndStart(target.TalkScript);
 							// The partner is turned to face the player before the talk script
 							// runs, and the turn waits until the script finishes.

@@ -583,13 +583,13 @@ namespace JaldaVel
         /// </summary>
         private void ReturnSequence()
         {
-            // Before reaching Idol, the setup restarts from Init. From Idol or later, it returns
-            // to Idol.
-            if ( (int)_purSeq <= (int)PurchaseSeq.Idol )
+            // Before the ticket check, the setup restarts from Init. The ticket check stays for its
+            // next pass. From Idol or later, it returns to Idol.
+            if ( (int)_purSeq < (int)PurchaseSeq.CheckNotConsumeTicket )
             {
                 _purSeq = PurchaseSeq.Init;
             }
-            else
+            else if ( _purSeq != PurchaseSeq.CheckNotConsumeTicket )
             {
                 _purSeq = PurchaseSeq.Idol;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Alvanix;
 using JaldaVel.Data;
 using Alvanix.rLib;
-using Alvanix.rLib.rDebug;
 
 namespace JaldaVel
 {
@@ -198,6 +197,8 @@ namespace JaldaVel
 			}
 
 			_itemMenu.Update(delta);
+			_priceMenu.Update(delta);
+			_explainMenu.Update(delta);
 
 			switch (_state)
 			{
@@ -270,6 +271,8 @@ namespace JaldaVel
 		{
 			_sprite.Render();
 			_itemMenu.Render();
+			_priceMenu.Render();
+			_explainMenu.Render();
 		}
 
 		/// <summary>
@@ -783,7 +786,7 @@ namespace JaldaVel
 							return TextC.UnknownExplain;
                         }
 					}
-					return TextC.Null;
+					return (TextC)(-1);
 				}
 			}
 
@@ -848,7 +851,7 @@ namespace JaldaVel
 			{
 				get
 				{
-					return UIIconType.sData[(int)UIIconType.Type.Gem].IconCharacter+_price.ToString();
+					return UIIconType.sData[27].IconCharacter+_price.ToString();
 				}
 			}
 
@@ -918,7 +921,7 @@ namespace JaldaVel
 			{
 				get
 				{
-					return UIIconType.sData[(int)UIIconType.Type.Gem].IconCharacter+_data.Jewel.ToString();
+					return UIIconType.sData[27].IconCharacter+_data.Jewel.ToString();
 				}
 			}
 

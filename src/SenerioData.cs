@@ -52,9 +52,9 @@ namespace JaldaVel
 		{
 			Version = 0 ;
 			rSerializer.Serialize( dest, this ) ;
-			// Only 48 is passed here while the array holds 406, so any change to either count must
-			// be checked against saved data.
-			rSerializer.Serialize( dest, Flags, 48 ) ;
+			// Every flag is written; the count goes with them, so Deserialize reads older, shorter
+			// saves too.
+			rSerializer.Serialize( dest, Flags, Flags.Length ) ;
 		}
 		
 		public void Deserialize (Stream src)

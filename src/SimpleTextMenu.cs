@@ -556,7 +556,7 @@ namespace JaldaVel {
 				} else if (trig.Or(VButton.Cancel, VButton.Back) && CanCancel) {
 					Close();
 					GameMain.I.VirtualPad.Use();
-					GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Cancel);
+					GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Cancel, false);
 				}
 
 				if (repeat.Check(VButton.Up)) {
@@ -578,18 +578,18 @@ namespace JaldaVel {
 					// turn the page.
 					if (1 < _pageList.RowNum) {
 						_pageList.Left();
-						GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Cursor);
+						GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Cursor, false);
 					} else if (_pageList.PrevPage()) {
 						SetPage();
-						GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Page);
+						GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Page, false);
 					}
 				} else if (repeat.Check(VButton.Right)) {
 					if (1 < _pageList.RowNum) {
 						_pageList.Right();
-						GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Cursor);
+						GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Cursor, false);
 					} else if (_pageList.NextPage()) {
 						SetPage();
-						GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Page);
+						GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Page, false);
 					}
 				}
 
@@ -640,7 +640,7 @@ namespace JaldaVel {
 		}
 
 		private bool OnCursorItem(rPageList list, int no) {
-			GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Cursor);
+			GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Cursor, false);
 			return true;
 		}
 
@@ -651,10 +651,10 @@ namespace JaldaVel {
 			if (_usableList[idx]) {
 				IsSelected = true;
 				SelectNo = idx;
-				GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Decide);
+				GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Decide, false);
 				return true;
 			} else {
-				GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Buzzer);
+				GameMain.I.SoundManager.LoadAndPlay(Sound.Def.Buzzer, false);
 				return false;
 			}
 		}

@@ -197,7 +197,7 @@ namespace JaldaVel
 				_seDic.Remove( id );
 				
 				// リソース解放
-				_resTag.Free<rResourceFile>( "SE/" + id + ".wav" );					
+				_resTag.Free<rFile>( "SE/" + id + ".wav" );					
 			}
 		}
 		public void Stop( Sound.JingleID id )
@@ -209,7 +209,7 @@ namespace JaldaVel
 				_jingleDic.Remove( id );
 				
 				// リソース解放
-				_resTag.Free<rResourceFile>( "Jingle/" + id + ".wav" );
+				_resTag.Free<rFile>( "Jingle/" + id + ".wav" );
 			}
 		}
 

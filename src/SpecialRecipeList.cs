@@ -7,8 +7,6 @@ using Sce.PlayStation.Core.Environment;
 using rUI = Sce.PlayStation.HighLevel.UI;
 
 using Alvanix.rLib;
-using Alvanix.rLib.Graphics;
-using Alvanix.PSIde.PSRandom;
 
 using JaldaVel.Data;
 
@@ -25,8 +23,7 @@ namespace JaldaVel
 		/// </summary>
 		protected override int ListNum
 		{
-			// Number of rows that fit in the list at once.
-			get { return 14; }
+			get { return _list.Length; }
 		}
 		/// <summary>
 		/// リスト枠の大きさ
@@ -84,7 +81,7 @@ namespace JaldaVel
 			outputs[0] = GameMain.I.TextManager.GetText(data.Explain);
 			// Experience recipes show the experience on line 2. Other recipes show their effect on
 			// line 2 and experience on line 3.
-			if (funcType == CookFuncType.AddCookExp)
+			if (funcType == CookFuncType.None)
 			{
 				outputs[1] = GameMain.I.TextManager.GetText(TextEC.CookExp, data.Exp);
 				outputs[2] = " ";

@@ -64,10 +64,9 @@ namespace JaldaVel
 		/// </summary>
         public void Dispose()
         {
-            // Font and _font are used unchecked, so this assumes CreateFont has succeeded before
-            // Dispose.
-            Font.Dispose();
-            _font.Dispose();
+            // Both are null until CreateFont has run.
+            Font?.Dispose();
+            _font?.Dispose();
             Unload();
         }
 

@@ -137,7 +137,7 @@ namespace JaldaVel
 						init.isMap = true;
 						init.place = Data.PlaceID.TownPub;
 						GameMain.I.GameData.User.Place = init.place;
-						GameMain.I.SceneManager.JumpScene( (int)SceneID.TownScene, init );
+						GameMain.I.SceneManager.JumpScene( (int)SceneID.Town, init );
 						// BackTitle has no handler, so the scene idles until the scene manager
 						// swaps it out.
 						_state = State.BackTitle;
@@ -230,7 +230,7 @@ namespace JaldaVel
 						init.dungeon = GameMain.I.GameData.Dungeon.DungeonID;
 						init.isLoad = true;
 						init.isReplay = false;
-						GameMain.I.SceneManager.JumpScene( (int)SceneID.DungeonScene, init );
+						GameMain.I.SceneManager.JumpScene( (int)SceneID.Dungeon, init );
 					}else
 					{// 街中
 						TownScene.InitData init = new TownScene.InitData();
@@ -242,7 +242,7 @@ namespace JaldaVel
 						{
 							init.place = Data.PlaceID.TownMain;
 						}
-						GameMain.I.SceneManager.JumpScene( (int)SceneID.TownScene, init );
+						GameMain.I.SceneManager.JumpScene( (int)SceneID.Town, init );
 					}
 					GameMain.I.DefaultFade.FadeOut( 0.5f );
 				}
@@ -273,7 +273,7 @@ namespace JaldaVel
 							init.dungeon = GameMain.I.GameData.Dungeon.DungeonID;
 							init.isLoad = true;
 							init.isReplay = false;
-							GameMain.I.SceneManager.JumpScene( (int)SceneID.DungeonScene, init );
+							GameMain.I.SceneManager.JumpScene( (int)SceneID.Dungeon, init );
 							GameMain.I.DefaultFade.FadeOut( 0.5f );
 						}else
 						{// 足りない
@@ -294,7 +294,7 @@ namespace JaldaVel
 						TownScene.InitData init = new TownScene.InitData();
 						init.isMap = true;
 						init.place = GameMain.I.GameData.User.Place;
-						GameMain.I.SceneManager.JumpScene( (int)SceneID.TownScene, init );
+						GameMain.I.SceneManager.JumpScene( (int)SceneID.Town, init );
 						GameMain.I.DefaultFade.FadeOut( 0.5f );
 					}
 					// Runs after either branch; AskRestart from PurchaseJewel creates a fresh

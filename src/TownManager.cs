@@ -290,18 +290,18 @@ namespace JaldaVel
                         }
 
                         // Tiles are rebuilt from the chip walls; every non-wall tile becomes
-                        // AROUND.
+                        // Land.
                         _map.Dispose();
                         _map.Initialize(_mapchip.MapSize.x, _mapchip.MapSize.y);
                         for (int y = 0; y < _map.Height; y++)
                         {
                             for (int x = 0; x < _map.Width; x++)
                             {
-                                _map.Tiles[x, y] = _mapchip.IsWall(x, y) ? TileType.WALL : TileType.AROUND;
+                                _map.Tiles[x, y] = _mapchip.IsWall(x, y) ? TileType.Wall : TileType.Land;
                             }
                         }
 
-                        foreach (var npcData in _mapchip.NpcList)
+                        foreach (MapChipData.NpcSetData npcData in _mapchip.NpcList)
                         {
                             var npcBase = _npcDB.GetData((int)npcData.Id);
                             
@@ -316,7 +316,7 @@ namespace JaldaVel
                             }
                         }
 
-                        foreach (var objData in _mapchip.ObjectList)
+                        foreach (MapChipData.ObjectSetData objData in _mapchip.ObjectList)
                         {
                             var objBase = _mapObjectDB.GetData((int)objData.ObjectNo);
                             if (CheckFlag(GameMain.I.GameData.Scenario.GetFlag(objBase.Condition.Flag), objBase.Condition.Value, objBase.Condition.Compare))
@@ -328,7 +328,7 @@ namespace JaldaVel
 
                         // On-events and check-events both become EventObjects; the bool tells them
                         // apart (true for OnEventList).
-                        foreach (var evData in _mapchip.OnEventList)
+                        foreach (MapChipData.OnEventData evData in _mapchip.OnEventList)
                         {
                             var evBase = _eventDB.GetData((int)evData.EventNo);
 
@@ -337,7 +337,7 @@ namespace JaldaVel
                             newObj.SetPosition(evData.Pos);
                         }
 
-                        foreach (var evData in _mapchip.CheckEventList)
+                        foreach (MapChipData.CheckEventData evData in _mapchip.CheckEventList)
                         {
                             var evBase = _eventDB.GetData((int)evData.EventNo);
 
@@ -346,7 +346,7 @@ namespace JaldaVel
                             newObj.SetPosition(evData.Pos);
                         }
 
-                        foreach (var evData in _mapchip.EffectList)
+                        foreach (MapChipData.EffectEventData evData in _mapchip.EffectList)
                         {
                             EffectData effect = GameMain.I.EffectManager.Create();
                             float z = ZOrder.GetZOrder(evData.Pos, -1000.0f);
@@ -485,7 +485,8 @@ namespace JaldaVel
             yield return true;
 
             var exit = _mapchip.ExitList.Find((MapChipData.EventBaseData e) => { return e.Pos == _player.Pos; }) as MapChipData.ExitData;
-            if (exit != null)
+            // A "go out" exit (map 0) names no place, so it leads nowhere.
+            if (exit != null && !exit.IsGoOut)
             {
                 CreateMap((PlaceID)exit.MapNo, true);
                 // EntrancePoint is set after CreateMap, but CreateMap only queues the map, so
@@ -513,6 +514,7 @@ namespace JaldaVel
                 case FlagCheckType.Greater: return leftValue > rightValue;
                 case FlagCheckType.LEqual: return leftValue <= rightValue;
                 case FlagCheckType.Less: return leftValue < rightValue;
+                case FlagCheckType.NotEqual: return leftValue != rightValue;
             }
             return false;
         }

@@ -35,7 +35,7 @@ namespace JaldaVel
         /// </summary>
         public override rVector4 MapColor
         {
-            get { return DungeonData.MapTrapColor; }
+            get { return Data.DungeonData.MapTrapColor; }
         }
 
         public bool IsFound

@@ -43,7 +43,7 @@ namespace JaldaVel
         /// </summary>
         public TrapObject CreateRandom()
         {
-            // Random trap ids are limited to 0 to 5.
+            // Random trap ids are limited to 0 to 6.
             TrapID id = (TrapID)(GameMain.I.Random.Next(0, 6));
             TrapObject t = new TrapObject(id, _trapDB.GetData((int)id), _map);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Alvanix.rLib;
-using Alvanix.rSce;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 
@@ -229,10 +228,10 @@ namespace JaldaVel
             _ui.Initialize(tex, file.Buffer, false);
             //Add side window BG
             rSprite sprite;
-            sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.CaseSideWindow1, rAnchor.At.C, -101f, true);
+            sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.SideLeft, rAnchor.At.C, -101f, true);
             // This is the right-hand side window, anchored top-right at the 960-wide virtual
             // screen edge.
-            sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.CaseSideWindow2, rAnchor.At.TR, -101f, true);
+            sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.SideRight, rAnchor.At.TR, -101f, true);
             sprite.Matrix.M41 = 960f;
             SidePanelLength = _ui.GetData(39).Width;
 
@@ -246,20 +245,20 @@ namespace JaldaVel
             _attackSearchBtn.SetPushAction(VButton.Attack, rGraphics.I.Camera);
             _attackSearchBtn.SetHoldAction(VButton.Attack, rGraphics.I.Camera);
 
-            _stepBtn.SetSprite(_ui, (int)JaldaVel.Data.CommonUICut.Step, rAnchor.At.C, -100f);
+            _stepBtn.SetSprite(_ui, (int)JaldaVel.Data.CommonUICut.StepPanel, rAnchor.At.C, -100f);
             _stepBtn.SetPushAction(VButton.Step, rGraphics.I.Camera);
             _stepBtn.SetHoldAction(VButton.Step, rGraphics.I.Camera);
 
             //Move button
-            _moveBtn.SetSprite(_ui, (int)JaldaVel.Data.CommonUICut.Move1, rAnchor.At.CB, -100f);
+            _moveBtn.SetSprite(_ui, (int)JaldaVel.Data.CommonUICut.Controller, rAnchor.At.CB, -100f);
             // A tap feeds the Repeat set and a hold feeds the Scan set, so a tap counts as a
             // single step while a hold keeps moving.
             _moveBtn.SetPushAction(touch => VirtualMoveButton(touch, GameMain.I.VirtualPad.Repeat), rGraphics.I.Camera);
             _moveBtn.SetHoldAction(touch => VirtualMoveButton(touch, GameMain.I.VirtualPad.Scan), rGraphics.I.Camera);
-            _movebackSprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.MoveBack, rAnchor.At.CB, -99f, true);
+            _movebackSprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.Turn, rAnchor.At.CB, -99f, true);
 
             //Menu button
-            _menuBtn.SetSprite(_ui, (int)JaldaVel.Data.CommonUICut.MenuBack1, rAnchor.At.CB, -100f);
+            _menuBtn.SetSprite(_ui, (int)JaldaVel.Data.CommonUICut.Back, rAnchor.At.CB, -100f);
             // The same button sends Back while a back state is stacked, and Menu otherwise. It
             // sets both Trig and Scan for the same frame.
             _menuBtn.SetPushAction(touch =>
@@ -278,7 +277,7 @@ namespace JaldaVel
                 GameMain.I.VirtualPad.Scan.Set(VButton.Attack);
                 GameMain.I.VirtualPad.Scan.Set(VButton.Dash);
             }, rGraphics.I.Camera);
-            _menubackSprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.MenuBack2, rAnchor.At.CB, -99f, true);
+            _menubackSprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.Menu, rAnchor.At.CB, -99f, true);
 
             // This assigns StepMove to itself. Any logic in the option's setter, such as picking
             // the step or direct move layout, runs again on creation.
@@ -288,7 +287,7 @@ namespace JaldaVel
             IsSortButtonVisible = false;
 
             //Status //Virtual 960x540
-            _statusSprites.Add(sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.Floor, rAnchor.At.C, -100f, true));
+            _statusSprites.Add(sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.Board, rAnchor.At.C, -100f, true));
             _statusSprites.Add(sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.Level, rAnchor.At.C, -100f, true));
             _statusSprites.Add(sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.HPBar, rAnchor.At.C, -99f, true));
             // InitHPBar has to run while the HPBar sprite still has its full width, because it
@@ -356,33 +355,32 @@ namespace JaldaVel
             if (stack && 0 < _backCnt)
                 return;
             _backCnt = 0;
-            var dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.MenuBack2);
-            // The texture cuts are crossed over: the menu state shows the MenuBack2 cut, and
-            // SetBackButton shows MenuBack1.
+            var dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.Menu);
+            // The menu state shows the Menu cut; SetBackButton shows the Back cut.
             _menubackSprite.SetTexture(_ui.Sprite.Texture, (int)dt.Left, (int)dt.Width, (int)dt.Top, (int)dt.Height, false);
             _isBackButton = false;
         }
         public void SetBackButton(bool stack = false)
         {
             _backCnt++;
-            var dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.MenuBack1);
+            var dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.Back);
             _menubackSprite.SetTexture(_ui.Sprite.Texture, (int)dt.Left, (int)dt.Width, (int)dt.Top, (int)dt.Height, false);
             _isBackButton = true;
         }
         public void SetStepMoveType()
         {
-            var dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.MoveBack);
+            var dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.Turn);
             _movebackSprite.SetTexture(_ui.Sprite.Texture, (int)dt.Left, (int)dt.Width, (int)dt.Top, (int)dt.Height, false);
-            dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.Step);
+            dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.StepPanel);
             _stepBtn.Sprite.SetTexture(_ui.Sprite.Texture, (int)dt.Left, (int)dt.Width, (int)dt.Top, (int)dt.Height, false);
             _stepBtn.SetPushAction(VButton.Step, rGraphics.I.Camera);
             _stepBtn.SetHoldAction(VButton.Step, rGraphics.I.Camera);
         }
         public void SetDirectMoveType()
         {
-            var dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.MoveBack2);
+            var dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.Move);
             _movebackSprite.SetTexture(_ui.Sprite.Texture, (int)dt.Left, (int)dt.Width, (int)dt.Top, (int)dt.Height, false);
-            dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.Fixed);
+            dt = _ui.GetData((int)JaldaVel.Data.CommonUICut.TurnPanel);
             _stepBtn.Sprite.SetTexture(_ui.Sprite.Texture, (int)dt.Left, (int)dt.Width, (int)dt.Top, (int)dt.Height, false);
             // In direct-move mode this button fixes the facing direction. A push starts the timer
             // that Update advances.

@@ -1,10 +1,12 @@
+using JaldaVel.Data;
+
 namespace JaldaVel
 {
 	public static class UIStringTable
 	{
 		private static string[] currentTable;
-		private static UILanguage currentLanguageId;
-		private static UILanguage defaultLanguageId;
+		private static Language currentLanguageId;
+		private static Language defaultLanguageId;
 		
         /// <summary>
         /// Rows follow UILanguage and entries follow UIStringID, so enum order must match and each
@@ -34,7 +36,7 @@ namespace JaldaVel
 			return currentTable[(int)id];
 		}
 		
-		public static UILanguage UILanguage
+		public static Language UILanguage
 		{
 			get
 			{
@@ -56,7 +58,7 @@ namespace JaldaVel
 		/// </summary>
 		static UIStringTable()
 		{
-			defaultLanguageId = UILanguage.English;
+			defaultLanguageId = Language.English;
 			currentLanguageId = defaultLanguageId;
 			currentTable = textTable[(int)currentLanguageId];
 		}

@@ -123,6 +123,8 @@ namespace JaldaVel
 		/// </summary>
 		public bool Create()			
 		{
+			// WarehouseMenu creates this window again on every pick: free the old lists first.
+			Dispose();
 			SetList(false);
 			// 解説ウィンドウの初期化
 			_explainWindow = new SimpleTextMenu();
@@ -541,7 +543,7 @@ namespace JaldaVel
 					if(_pluralSelect[page + i]) {
 						rRect tmpRect = new rRect();
 						_itemListMenu.GetItemRect(i, out tmpRect);
-						rGraphicsUtil2D.FillRect(tmpRect, -50.5f, Def.WarehouseMultiSelectColor);
+						rGraphicsUtil2D.FillRect(tmpRect, -50.5f, Data.Def.WarehouseMultiSelectColor);
 					}
 				}
 			}
@@ -721,7 +723,7 @@ namespace JaldaVel
 				else {
 					item = _owner.Status.GetItem(idx);
 				}
-				_itemListMenu.SetTextColor(idx, item.IsCoating ? Def.MenuItemCoatingColor : Def.MenuTextColor);
+				_itemListMenu.SetTextColor(idx, item.IsCoating ? Data.Def.MenuItemCoatingColor : Data.Def.MenuTextColor);
 			}
 			else {
 				if (ItemSource != JaldaVel.WarehouseWindow.Source.Warehouse) {
@@ -730,7 +732,7 @@ namespace JaldaVel
 				else {
 					item = _owner.Status.GetItem(idx);
 				}
-				_exchangeItemMenu.SetTextColor(idx, item.IsCoating ? Def.MenuItemCoatingColor : Def.MenuTextColor);
+				_exchangeItemMenu.SetTextColor(idx, item.IsCoating ? Data.Def.MenuItemCoatingColor : Data.Def.MenuTextColor);
 			}
 		}
 	}

@@ -1,7 +1,6 @@
 using System;
 using Alvanix.rLib;
 using JaldaVel.Sound;
-using AliceCram;
 
 namespace JaldaVel
 {
@@ -76,13 +75,13 @@ namespace JaldaVel
 		}
 
 		private bool _isReady = false;
-		rDatabase<rResourceData> _resourceDB = new rDatabase<rResourceData>(rResourceData.CreateDB);
+		rDatabase<Data.Resource> _resourceDB = new rDatabase<Data.Resource>(Data.Resource.CreateDB);
 
 
 
 		public Database()
 		{
-			_resourceDB = new rDatabase<rResourceData>(rResourceData.CreateDB);
+			_resourceDB = new rDatabase<Data.Resource>(Data.Resource.CreateDB);
 			HeroDB = new rDatabase<Data.HeroLevel>(Data.HeroLevel.CreateDB);
 			EnemyDB = new rDatabase<Data.Enemy>(Data.Enemy.CreateDB);
 			WeaponDB = new rDatabase<Data.Weapon>(Data.Weapon.CreateDB);

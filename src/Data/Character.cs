@@ -1,5 +1,6 @@
 using System;
 using Alvanix;
+using Alvanix.rLib;
 
 namespace JaldaVel.Data
 {

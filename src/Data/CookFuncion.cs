@@ -1,4 +1,4 @@
-using rLib;
+using Alvanix.rLib;
 
 namespace JaldaVel.Data
 {

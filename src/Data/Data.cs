@@ -1,4 +1,5 @@
 using System;
+using Alvanix.rLib;
 
 namespace JaldaVel.Data
 {

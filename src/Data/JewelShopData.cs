@@ -1,6 +1,6 @@
 using System;
 using Sce.PlayStation.Core;
-using rLib;
+using Alvanix.rLib;
 namespace JaldaVel.Data
 {
 	/// <summary>データ：宝石ショップ情報</summary>

@@ -1,5 +1,5 @@
 using Sce.PlayStation.Core;
-using rLib;
+using Alvanix.rLib;
 
 namespace JaldaVel.Data
 {

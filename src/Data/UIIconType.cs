@@ -1,17 +1,8 @@
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Sce.PlayStation.HighLevel.UI;
-using rLib;
+using Alvanix.rLib;
 using JaldaVel.Data;
-using JaldaVel.Views;
-using JaldaVel.Scene;
-using JaldaVel.Texture;
-using JaldaVel.System;
-using JaldaVel.Text;
-using JaldaVel.Thread;
-using JaldaVel.Draw;
-using JaldaVel.UI;
-using JaldaVel.Save;
 
 namespace JaldaVel.Data
 {

@@ -110,7 +110,7 @@ namespace JaldaVel.Script
                 {
                     // A jump leaves at once. The remaining lines of the current frame are neither
                     // run nor reset.
-                    SetActiveLine( script, line, script.Goto );
+                    SetActiveLine( script, active_line, script.Goto );
                     return State.Busy;
                 }
 
@@ -242,6 +242,7 @@ namespace JaldaVel.Script
         {
             if ( line.GetType( script.Pos ) == Semantics.None)
             {
+                line.State = Sentence.EState.Finish;
                 return;
             }
 
@@ -280,8 +281,8 @@ namespace JaldaVel.Script
                         }
                     }
                     script.SetScenarioFlag( param, set );
-                    line.State = Sentence.EState.Finish;
                 }
+                line.State = Sentence.EState.Finish;
                 break;
             case Semantics.System:
                 switch ((Command)param)
@@ -369,12 +370,12 @@ namespace JaldaVel.Script
                 case Command.SystemLabel:
                     line.State = Sentence.EState.Finish;
                     break;
-                // These lines never reach Finish, so a frame that contains one does not advance on
-                // its own.
+                // Groups come from each line's stack count, so these only finish, like labels.
                 case Command.Stack:
                 case Command.Pop:
                 default:
                     // 何もしない
+                    line.State = Sentence.EState.Finish;
                     break;
                 }
                 break;
@@ -390,6 +391,7 @@ namespace JaldaVel.Script
             case Semantics.String:
             default:
                 // 何もしない
+                line.State = Sentence.EState.Finish;
                 break;
             }
         }

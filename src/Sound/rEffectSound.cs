@@ -1,8 +1,7 @@
-using rLib;
+using Alvanix.rLib;
 using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using JaldaVel.Data;
-using JaldaVel.Save;
 
 namespace JaldaVel.Sound
 {

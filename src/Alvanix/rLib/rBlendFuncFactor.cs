@@ -1,0 +1,11 @@
+using System;
+
+namespace Alvanix.rLib
+{
+	public enum rBlendFuncFactor
+	{
+		One,
+		SrcAlpha,
+		OneMinusSrcAlpha,
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Alvanix.rLib
+{
+	public enum rBlendFuncMode
+	{
+		Add,
+		ReverseSubtract,
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Alvanix.rLib
+{
+	public enum rDrawMode
+	{
+		Triangles,
+		TRIANGLES = Triangles,
+		TRIANGLE_STRIP,
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Alvanix.rLib
+{
+	public interface rIRenderer
+	{
+		void Render();
+	}
+}

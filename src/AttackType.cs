@@ -1,0 +1,11 @@
+using System;
+
+namespace JaldaVel
+{
+	public enum AttackType
+	{
+		None,
+		Sword,
+		Arrow,
+	}
+}

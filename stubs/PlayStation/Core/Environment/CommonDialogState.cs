@@ -1,0 +1,12 @@
+// Stand-in for the PlayStation Mobile SDK (PSM): only what the game and its engine library call.
+using System;
+
+namespace Sce.PlayStation.Core.Environment
+{
+	public enum CommonDialogState
+	{
+		Stopped,
+		Running,
+		Finished,
+	}
+}

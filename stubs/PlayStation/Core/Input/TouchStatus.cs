@@ -1,0 +1,13 @@
+// Stand-in for the PlayStation Mobile SDK (PSM): only what the game and its engine library call.
+using System;
+
+namespace Sce.PlayStation.Core.Input
+{
+	public enum TouchStatus
+	{
+		None,
+		Down,
+		Up,
+		Move,
+	}
+}

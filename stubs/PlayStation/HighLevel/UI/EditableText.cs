@@ -1,0 +1,16 @@
+// Stand-in for the PlayStation Mobile SDK (PSM): only what the game and its engine library call.
+using System;
+
+namespace Sce.PlayStation.HighLevel.UI
+{
+	public class EditableText : Widget
+	{
+		public string Text { get; set; }
+		/// <summary>Shown while Text is empty.</summary>
+		public string DefaultText { get; set; }
+		public UIColor TextColor { get; set; }
+		public UIFont Font { get; set; }
+		public LineBreak LineBreak { get; set; }
+		public VerticalAlignment VerticalAlignment { get; set; }
+	}
+}

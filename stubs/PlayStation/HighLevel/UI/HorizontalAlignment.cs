@@ -1,0 +1,10 @@
+// Stand-in for the PlayStation Mobile SDK (PSM): only what the game and its engine library call.
+using System;
+
+namespace Sce.PlayStation.HighLevel.UI
+{
+	public enum HorizontalAlignment
+	{
+		Center,
+	}
+}

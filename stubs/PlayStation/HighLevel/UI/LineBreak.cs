@@ -1,0 +1,11 @@
+// Stand-in for the PlayStation Mobile SDK (PSM): only what the game and its engine library call.
+using System;
+
+namespace Sce.PlayStation.HighLevel.UI
+{
+	public enum LineBreak
+	{
+		Character,
+		Normal,
+	}
+}

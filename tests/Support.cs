@@ -1,0 +1,70 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using JaldaVel;
+
+namespace JaldaVel.Tests
+{
+	/// <summary>Runs the built game as the player starts it, on an input file, in a save folder of its own.</summary>
+	public static class GameProcess
+	{
+		public static string NewDocuments()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "jv-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		/// <summary>Writes the input lines to a file, runs the game on it and returns its exit code.</summary>
+		public static int Run(string documents, params string[] input)
+		{
+			string file = Path.Combine(documents, "input.txt");
+			File.WriteAllLines(file, input);
+			var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "JaldaVel.dll"))
+			{
+				WorkingDirectory = documents,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+			};
+			info.Environment["PSM_INPUT"] = file;
+			info.Environment["PSM_DOCUMENTS"] = documents;
+			using (Process p = Process.Start(info))
+			{
+				string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+				if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException(output); }
+				File.WriteAllText(Path.Combine(documents, "output.txt"), output);
+				return p.ExitCode;
+			}
+		}
+	}
+
+	/// <summary>The game's own singleton, initialised once in this process over one save folder.</summary>
+	public static class InProcessGame
+	{
+		static readonly object _lock = new object();
+		static bool _started;
+		public static string Documents { get; private set; }
+
+		public static GameMain Start()
+		{
+			lock (_lock)
+			{
+				if (!_started)
+				{
+					Documents = GameProcess.NewDocuments();
+					Environment.SetEnvironmentVariable("PSM_DOCUMENTS", Documents);
+					GameMain game = GameMain.I;
+					typeof(GameMain).GetMethod("Initialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
+					// As the title scene does: load the database, text and effects, then set up the game.
+					game.LoadForGame();
+					var wait = Stopwatch.StartNew();
+					while (game.IsLoading && wait.ElapsedMilliseconds < 30000) System.Threading.Thread.Sleep(10);
+					game.SetupForGame();
+					_started = true;
+				}
+				return GameMain.I;
+			}
+		}
+	}
+}
