@@ -28,6 +28,7 @@ namespace Alvanix.rLib
 		public void LoadData(rIFile file)
 		{
 			_loading = true;
+			rSimpleTask.Begin();
 			Task.Run(() =>
 			{
 				try
@@ -38,6 +39,7 @@ namespace Alvanix.rLib
 				{
 					Console.Error.WriteLine("rDatabase<" + typeof(T).Name + ">: " + e);
 				}
+				rSimpleTask.End();
 			});
 		}
 

@@ -29,6 +29,7 @@ namespace Alvanix.rLib
 			bool started = false;
 			while (true)
 			{
+				rSimpleTask.WaitIdle();
 				SystemEvents.CheckEvents();
 				if (SystemEvents.ExitRequested) break;
 				if (!started && IsReady())

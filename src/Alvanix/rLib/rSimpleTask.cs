@@ -34,6 +34,21 @@ namespace Alvanix.rLib
 			_instance = null;
 		}
 
+		static int _working;
+
+		/// <summary>Counts background work (tasks and table loads) from its start to its end.</summary>
+		internal static void Begin() { Interlocked.Increment(ref _working); }
+		internal static void End() { Interlocked.Decrement(ref _working); }
+
+		/// <summary>
+		/// Waits until no background work is left. The frame loop calls it before each frame, so a
+		/// load takes the same frames on every machine and an input file gives the same run.
+		/// </summary>
+		public static void WaitIdle()
+		{
+			while (Volatile.Read(ref _working) > 0) Thread.Sleep(1);
+		}
+
 		PriorityQueue<Action, (int, long)> _queue = new PriorityQueue<Action, (int, long)>();
 		long _count;
 		bool _stop;
@@ -47,6 +62,7 @@ namespace Alvanix.rLib
 
 		public void Regist(int priority, Action task)
 		{
+			Begin();
 			lock (_queue)
 			{
 				_queue.Enqueue(task, (priority, _count++));
@@ -73,6 +89,7 @@ namespace Alvanix.rLib
 				{
 					Console.Error.WriteLine("rSimpleTask: " + e);
 				}
+				End();
 			}
 		}
 
@@ -81,6 +98,7 @@ namespace Alvanix.rLib
 			lock (_queue)
 			{
 				_stop = true;
+				Interlocked.Add(ref _working, -_queue.Count);
 				Monitor.Pulse(_queue);
 			}
 			if (_thread != Thread.CurrentThread) _thread.Join();
