@@ -66,5 +66,26 @@ namespace JaldaVel.Tests
 				return GameMain.I;
 			}
 		}
+
+		/// <summary>
+		/// Loads slot 0 of a run's save folder into this process's game, as Continue does, and
+		/// returns whether it loaded; the game's GameData then holds it.
+		/// </summary>
+		public static bool LoadSave(string documents)
+		{
+			GameMain game = Start();
+			lock (_lock)
+			{
+				Environment.SetEnvironmentVariable("PSM_DOCUMENTS", documents);
+				try
+				{
+					return game.LoadGameSaveData(0);
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("PSM_DOCUMENTS", Documents);
+				}
+			}
+		}
 	}
 }
