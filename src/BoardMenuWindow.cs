@@ -150,6 +150,7 @@ namespace JaldaVel
 						_rankingWindow = new RankingWindow(_dungeonList[no]);
 						_rankingWindow.Create();
 						_rankingWindow.Open();
+						System.Console.Error.WriteLine("JDDBG ranking open " + _dungeonList[no]);
 
 						// The top window closes while the ranking shows. IsOpen stays true because
 						// _state is not Top.

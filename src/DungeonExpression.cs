@@ -11,8 +11,8 @@ namespace JaldaVel
 		{
 			// Each point of defence keeps 15/16 of the damage, so 16 defence leaves about 36%.
 			var damage = attack * Math.Pow(15.0 / 16, defense);
-			// Next(112, 143) gives 112 to 142, a spread of 0.875x to about 1.11x; attack 100 at
-			// defence 0 deals 87 to 110.
+			// Next(112, 143) gives 112 to 143, a spread of 0.875x to about 1.12x; attack 100 at
+			// defence 0 deals 87 to 111.
 			return (int)(damage * GameMain.I.Random.Next(112, 143) / 128);
 		}
 

@@ -360,6 +360,8 @@ namespace JaldaVel
 				IsPlayable = false;
 				GameMain.I.ScriptManager.IsSkip = true;
 				_player.FloorReset();
+				JEDebug.Dump(_floor); //JEDBG
+				JFDebug.Dump(_floor); //JFDBG
 			}
 
 			return ret;
@@ -382,6 +384,7 @@ namespace JaldaVel
 
 			bool ret = _floor.Create( floor );
 			_player.FloorReset();
+			JEDebug.Dump(_floor); //JEDBG
 			GameMain.I.GameData.Player.Copy( _player.PlayerData );
 			// DeepestFloor only ever rises. Revisiting a shallower floor leaves it unchanged.
 			if(GameMain.I.GameData.User.DungeonPlayInfoList[(int)DungeonID].DeepestFloor < CurrentFloor){
@@ -534,6 +537,7 @@ namespace JaldaVel
 		/// </summary>
 		public bool Update( float dlt )
 		{
+			JFDebug.State(_player); //JFDBG
 			switch(_state){
 				case State.ChangeFloor:
 					// シナリオ中は待つ

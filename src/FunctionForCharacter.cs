@@ -574,8 +574,8 @@ namespace JaldaVel
 			switch (FuncData.Type)
 			{
 			case FunctionType.NormalAttack: // 通常攻撃
-				// A normal attack hits when the roll is below 8750 of 0..9998, so about 87.5% of
-				// the time.
+				// A normal attack hits when the roll is below 8750 of 0..9999, so 87.5% of the
+				// time.
 				retBool = (GameMain.I.Random.Next(0, 9999) < 8750);
 				break;
 			default:

@@ -44,6 +44,7 @@ namespace JaldaVel
 		/// </summary>
 		public int CallFunction(int funcId, ScriptData script, Sentence line)
 		{
+			Console.Error.WriteLine("JDDBG f" + typeof(Sce.PlayStation.Core.Environment.SystemEvents).GetProperty("Frame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + " " + (Function)funcId + " line" + script.ActiveLineNo);
 			switch((Function)funcId)
 			{
 				case Function.wit: return WaitFunction(script, line);
@@ -634,7 +635,7 @@ namespace JaldaVel
 					Constant s = (Constant)script.GetParam(line, script.Pos++);
 					if(s == Constant.Init)
 					{
-						Target.Status.Level = 0;
+						CharaManager.Players[0].Status.Level = 0;
 						GameMain.I.GameData.DeathReset(true);
 					}
 					line.State = Sentence.EState.Finish;
@@ -652,6 +653,7 @@ namespace JaldaVel
 						line.WaitFunc = (sc, ln) =>
 						{
 							staffroll.Update(sc.DeltaTime);
+							Console.Error.WriteLine("JDDBG roll " + staffroll.ProcEnd + " " + GameMain.I.DefaultFade.IsBusy);
 							if(staffroll.ProcEnd)
 							{
 								staffroll.IsVisible = false;
@@ -1013,7 +1015,7 @@ namespace JaldaVel
 			{
 				case Constant.Warehouse:
 					WarehouseMenu warehouse;
-					warehouse = new WarehouseMenu(Target);
+					warehouse = new WarehouseMenu(CharaManager.Players[0]);
 					GameMain.I.MessageWindow.Close();
 					line.State = Sentence.EState.Finish;
 					if(warehouse != null)
@@ -1041,7 +1043,7 @@ namespace JaldaVel
 
 				case Constant.Cook:
 					CookMenu cook;
-					cook = new CookMenu(Target);
+					cook = new CookMenu(CharaManager.Players[0]);
 					GameMain.I.MessageWindow.Close();
 					line.State = Sentence.EState.Finish;
 					if(cook != null)
@@ -1074,8 +1076,8 @@ namespace JaldaVel
 					break;
 
 				case Constant.Eat:
-					if(Target is PlayerCharacter)
-						return (int)(Target as PlayerCharacter).PlayerData.CookEffect.Type + 1;
+					if(CharaManager.Players[0] is PlayerCharacter)
+						return (int)(CharaManager.Players[0] as PlayerCharacter).PlayerData.CookEffect.Type + 1;
 
 					break;
 			}

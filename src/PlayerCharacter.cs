@@ -194,8 +194,9 @@ namespace JaldaVel
 						if (target != null && target.TalkScript > 0)
 						{
 							// 吹き出し表示
-							// Target stays the player (the town's warehouse and cooking act on
-							// it); the talker is the Attacker, as in the dungeon.
+							// As in the dungeon: the partner is the Target (a shop's owner),
+							// the player the Attacker.
+							GameMain.I.ScriptManager.Target = targetc;
 							GameMain.I.ScriptManager.Attacker = this;
 							GameMain.I.ScriptManager.LoadAndStart(target.TalkScript);
 							// The partner is turned to face the player before the talk script

@@ -3,7 +3,7 @@ using System;
 namespace JaldaVel
 {
 	/// <summary>
-	/// Bit flags of a map tile; None is solid rock, Wall a pillar inside a room.
+	/// Bit flags of a map tile; None and Wall are solid rock, which the generator also puts in rooms as pillars.
 	/// </summary>
 	[Flags]
 	public enum TileType
@@ -12,6 +12,6 @@ namespace JaldaVel
 		Land = 1,
 		Water = 2,
 		Room = 4,
-		Wall = 8,
+		Wall = None,
 	}
 }

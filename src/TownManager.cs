@@ -313,6 +313,14 @@ namespace JaldaVel
                                 _characterManager.Add(npcChara);
                                 npcChara.SetPosition(npcData.Pos, _map.GetRenderPos(npcData.Pos));
                                 npcChara.SetDirection(npcBase.Dir);
+                                // A shop NPC sells Chapman.dat row 0, as a dungeon chapman does (FloorManager).
+                                if (npcBase.Script == ResourceID.chapman001_dat)
+                                {
+                                    var chapmanDB = new rDatabase<ChapmanData>(ChapmanData.CreateDB);
+                                    chapmanDB.LoadDataSync(_resTag.Get<rResourceFile>("database/Chapman.dat"));
+                                    foreach (var c in chapmanDB.GetData(0).Catalog)
+                                        npcChara.Status.AddItem(ItemFactory.Create(c.Type, (int)c.ID));
+                                }
                             }
                         }
 

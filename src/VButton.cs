@@ -3,7 +3,8 @@ namespace JaldaVel
 	/// <summary>
 	/// Virtual pad buttons. VirtualPad gives each one the pad bit 1 &lt;&lt; ordinal unless it remaps
 	/// it, so the first twelve follow rPadState's bit order (d-pad, Square, Cross, Circle,
-	/// Triangle, L, R, Start, Select); the rest are set only by the touch UI. At most 32 members.
+	/// Triangle, L, R, Start, Select) and Multi shares Square; the rest are set only by the touch UI.
+	/// At most 32 members.
 	/// </summary>
 	public enum VButton
 	{
@@ -26,7 +27,6 @@ namespace JaldaVel
 		Step,
 		AutoTurn,
 		Decide,
-		Multi,
 		NUMPAD0,
 		NUMPAD1,
 		NUMPAD2,
@@ -38,5 +38,6 @@ namespace JaldaVel
 		NUMPAD8,
 		NUMPAD9,
 		NUMPAD10,
+		Multi = Shoot,	// Square: marks rows in the warehouse lists
 	}
 }

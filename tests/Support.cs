@@ -31,9 +31,13 @@ namespace JaldaVel.Tests
 			info.Environment["PSM_DOCUMENTS"] = documents;
 			using (Process p = Process.Start(info))
 			{
-				string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
-				if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException(output); }
-				File.WriteAllText(Path.Combine(documents, "output.txt"), output);
+				var output = p.StandardOutput.ReadToEndAsync();
+				var error = p.StandardError.ReadToEndAsync();
+				bool ended = p.WaitForExit(120000);
+				if (!ended) p.Kill(true);
+				p.WaitForExit();
+				File.WriteAllText(Path.Combine(documents, "output.txt"), output.Result + error.Result);
+				if (!ended) throw new TimeoutException("the game did not end: " + documents);
 				return p.ExitCode;
 			}
 		}
@@ -73,13 +77,24 @@ namespace JaldaVel.Tests
 		/// </summary>
 		public static bool LoadSave(string documents)
 		{
+			return In(documents, game => game.LoadGameSaveData(0));
+		}
+
+		/// <summary>Writes this process's GameData to slot 0 of a run's save folder (with the dungeon file when asked).</summary>
+		public static bool WriteSave(string documents, bool dungeon)
+		{
+			return In(documents, game => dungeon ? game.SaveDungeonSaveData(0) : game.SaveGameSaveData(0));
+		}
+
+		static bool In(string documents, Func<GameMain, bool> action)
+		{
 			GameMain game = Start();
 			lock (_lock)
 			{
 				Environment.SetEnvironmentVariable("PSM_DOCUMENTS", documents);
 				try
 				{
-					return game.LoadGameSaveData(0);
+					return action(game);
 				}
 				finally
 				{

@@ -136,11 +136,13 @@ def build_tables():
 			cur['layout'] = expand(row, [int(h[1]) for h in cur['heads'] if len(h) == 2])
 		else:
 			toks = tokens(ln)
-			times = int(toks.pop(0)[:-1]) if re.match(r'^\d+\*$', toks[0]) else 1  # "23* row": 23 equal rows
-			vals = [value(t) for t in toks]
+			# "23* row": 23 rows; a value written "X+" counts up by one from row to row
+			times = int(toks.pop(0)[:-1]) if re.match(r'^\d+\*$', toks[0]) else 1
+			vals = [value(t[:-1] if t.endswith('+') and t != '+' else t) for t in toks]
 			if len(vals) != len(cur['layout']):
 				fail('tables.txt:%d: %d values, layout wants %d' % (no, len(vals), len(cur['layout'])))
-			cur['rows'] += [vals] * times
+			for n in range(times):
+				cur['rows'].append([v + n if t.endswith('+') and t != '+' else v for v, t in zip(vals, toks)])
 	out = {}
 	for path, t in tables.items():
 		raw = t['heads'] == [['raw']]  # ": raw | layout": one record, no header (effect files)

@@ -45,12 +45,13 @@ namespace Alvanix.rLib
 			for (int i = 0; i < ButtonNum; i++)
 			{
 				rPadState btn = (rPadState)(1 << i);
-				if ((Trig & btn) != 0 || (Scan & btn) == 0)
+				// On the release frame the hold time stays, so a tap (Free + short hold) can be told apart.
+				if ((Trig & btn) != 0 || ((Scan | Free) & btn) == 0)
 				{
 					_hold[i] = 0;
 					_next[i] = RepeatDelay;
 				}
-				else if (_next[i] <= (_hold[i] += delta))
+				else if ((Scan & btn) != 0 && _next[i] <= (_hold[i] += delta))
 				{
 					repeat |= btn;
 					_next[i] += RepeatInterval;
@@ -60,13 +61,13 @@ namespace Alvanix.rLib
 			Used = false;
 		}
 
-		/// <summary>Seconds the longest held of the buttons has been held (0 when none is).</summary>
+		/// <summary>Seconds the longest held of the buttons has been held, also on its release frame (0 when none is).</summary>
 		public float GetHoldTime(rPadState btn)
 		{
 			float time = 0;
 			for (int i = 0; i < ButtonNum; i++)
 			{
-				if (((int)btn & (1 << i)) != 0 && (Scan & (rPadState)(1 << i)) != 0) time = Math.Max(time, _hold[i]);
+				if (((int)btn & (1 << i)) != 0 && ((Scan | Free) & (rPadState)(1 << i)) != 0) time = Math.Max(time, _hold[i]);
 			}
 			return time;
 		}

@@ -10,7 +10,7 @@ namespace Alvanix.rLib
 		rTextureFilterMode _mag, _min, _mip;
 
 		public rTexture(byte[] bytes, bool mipmap) { _texture = new Texture2D(bytes, mipmap); }
-		public rTexture(string path, bool mipmap) { _texture = new Texture2D(path, mipmap); }
+		public rTexture(string path, bool mipmap) { _texture = new Texture2D(rFileManager.I.FullPath(path), mipmap); }
 		/// <summary>An empty texture of the given size (a font's glyph sheet).</summary>
 		internal rTexture(int width, int height) { _texture = new Texture2D(width, height, false, PixelFormat.Rgba); }
 
