@@ -63,6 +63,7 @@ namespace JaldaVel
 				_rankingWindow = null;
 			}
 
+			_explainWindow.Dispose();
 			_resTag.Free();
 		}
 
@@ -150,7 +151,6 @@ namespace JaldaVel
 						_rankingWindow = new RankingWindow(_dungeonList[no]);
 						_rankingWindow.Create();
 						_rankingWindow.Open();
-						System.Console.Error.WriteLine("JDDBG ranking open " + _dungeonList[no]);
 
 						// The top window closes while the ranking shows. IsOpen stays true because
 						// _state is not Top.

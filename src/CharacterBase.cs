@@ -430,7 +430,6 @@ namespace JaldaVel {
 				c.MoveStep( -step );
 				c.FinishTurn();
 			}
-			if( Type == ObjectType.Player ) System.Console.Error.WriteLine( "JFDBG move f" + Alvanix.rLib.rSceneManager.JEDBG + " " + Pos.x + "," + Pos.y + " +" + step.x + "," + step.y ); //JFDBG
 			return MoveStep( step );
 		}
 		

@@ -360,8 +360,6 @@ namespace JaldaVel
 				IsPlayable = false;
 				GameMain.I.ScriptManager.IsSkip = true;
 				_player.FloorReset();
-				JEDebug.Dump(_floor); //JEDBG
-				JFDebug.Dump(_floor); //JFDBG
 			}
 
 			return ret;
@@ -384,7 +382,6 @@ namespace JaldaVel
 
 			bool ret = _floor.Create( floor );
 			_player.FloorReset();
-			JEDebug.Dump(_floor); //JEDBG
 			GameMain.I.GameData.Player.Copy( _player.PlayerData );
 			// DeepestFloor only ever rises. Revisiting a shallower floor leaves it unchanged.
 			if(GameMain.I.GameData.User.DungeonPlayInfoList[(int)DungeonID].DeepestFloor < CurrentFloor){
@@ -537,7 +534,6 @@ namespace JaldaVel
 		/// </summary>
 		public bool Update( float dlt )
 		{
-			JFDebug.State(_player); //JFDBG
 			switch(_state){
 				case State.ChangeFloor:
 					// シナリオ中は待つ

@@ -151,7 +151,6 @@ namespace JaldaVel {
 				else {
 					// 新規開始
 					_dungeonManager.CreateFloor(_startFloor);
-					Console.Error.WriteLine("JEDBG floor created " + Alvanix.rLib.rSceneManager.JEDBG);
 				}
 				// A loaded game that is not a replay does no fade-in here.
 				if (false == _isLoad || _isReplay) {
@@ -167,7 +166,6 @@ namespace JaldaVel {
 					}
 					// 各種開始
 					_dungeonManager.StartFloor();
-					Console.Error.WriteLine("JEDBG start floor " + Alvanix.rLib.rSceneManager.JEDBG);
 					_update = UpdateProc;
 				};
 			};

@@ -431,7 +431,6 @@ namespace JaldaVel
 				} else {
 					_turnProcessor.Set(Turn());
 					IsTurnEnd = true;
-					JEDebug.Turn(this); //JEDBG
 				}
 
 				// The monster-house trigger fires once, when any player is in the house room. A

@@ -154,7 +154,6 @@ namespace JaldaVel
 		{
 			string save = string.Format(GameSaveDataFile, no);
 			bool store = false;
-			System.Console.Error.WriteLine("JDDBG save bgm=" + GameData.Option.Bgm + " se=" + GameData.Option.Se + " sa=" + GameData.Option.StepAttack + " jewel=" + GameData.User.Jewel + " gold=" + GameData.Player.Gold + " items=" + GameData.Player.Items.Count + " costume1=" + GameData.User.UnlockCostume[1] + " illust=" + GameData.User.UnlockIllustTouch);
 			byte[] data = GameData.Store();
 			if(data != null)
 			{

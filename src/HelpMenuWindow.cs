@@ -103,7 +103,6 @@ namespace JaldaVel
 			}
 
 			
-			System.Console.Error.WriteLine("JDDBG help " + _window.PageNo + "/" + _window.PageNum);
 			// 次ページ
 			if (GameMain.I.VirtualPad.Trig.Check(VButton.Decide))
 			{

@@ -44,7 +44,6 @@ namespace JaldaVel
 		/// </summary>
 		public int CallFunction(int funcId, ScriptData script, Sentence line)
 		{
-			Console.Error.WriteLine("JDDBG f" + typeof(Sce.PlayStation.Core.Environment.SystemEvents).GetProperty("Frame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) + " " + (Function)funcId + " line" + script.ActiveLineNo);
 			switch((Function)funcId)
 			{
 				case Function.wit: return WaitFunction(script, line);
@@ -653,7 +652,6 @@ namespace JaldaVel
 						line.WaitFunc = (sc, ln) =>
 						{
 							staffroll.Update(sc.DeltaTime);
-							Console.Error.WriteLine("JDDBG roll " + staffroll.ProcEnd + " " + GameMain.I.DefaultFade.IsBusy);
 							if(staffroll.ProcEnd)
 							{
 								staffroll.IsVisible = false;

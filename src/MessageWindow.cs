@@ -512,7 +512,6 @@ namespace JaldaVel
 		public bool AddMessage( string msg, SetType settype )
 		{
 			// This overload uses a reveal speed of 50 characters per second.
-			System.Console.Error.WriteLine("JEDBG msg " + Alvanix.rLib.rSceneManager.JEDBG + " " + msg);
 			_msgQueue.Enqueue( new QueData( msg, 50, settype ) );
 			if( IsOpen ) {
 				IsBusyWithoutScroll = IsBusy = true;
@@ -530,7 +529,6 @@ namespace JaldaVel
 				}
 			}
 
-			System.Console.Error.WriteLine("JEDBG msg " + Alvanix.rLib.rSceneManager.JEDBG + " " + msg);
 			_msgQueue.Enqueue( new QueData( msg, speed, settype ) );
 			if( IsOpen ) {
 				IsBusyWithoutScroll = IsBusy = true;

@@ -186,13 +186,13 @@ namespace JaldaVel
 			this.Items.Clear();
 			this.Items.AddRange(Alvanix.rLib.rSerializer.DeserializeList(src, ItemFactory.Create));
 			int temp = Alvanix.rLib.rSerializer.DeserializeInt32(src);
-			if (0 <= temp) this.Sword = this.Items[temp] as ItemSword;
+			this.Sword = (0 <= temp) ? this.Items[temp] as ItemSword : null;
 			temp = Alvanix.rLib.rSerializer.DeserializeInt32(src);
-			if (0 <= temp) this.Shield = this.Items[temp] as ItemShield;
+			this.Shield = (0 <= temp) ? this.Items[temp] as ItemShield : null;
 			temp = Alvanix.rLib.rSerializer.DeserializeInt32(src);
-			if (0 <= temp) this.Arrow = this.Items[temp] as ItemArrow;
+			this.Arrow = (0 <= temp) ? this.Items[temp] as ItemArrow : null;
 			temp = Alvanix.rLib.rSerializer.DeserializeInt32(src);
-			if (0 <= temp) this.Ring = this.Items[temp] as ItemRing;
+			this.Ring = (0 <= temp) ? this.Items[temp] as ItemRing : null;
 			int count = Alvanix.rLib.rSerializer.DeserializeInt16(src);
 			for (int i = 0; i < count; i++)
 			{

@@ -75,7 +75,6 @@ namespace JaldaVel
 
 		public bool Create()
 		{
-			System.Console.Error.WriteLine("JDDBG gemshop " + string.Join(",", _catalog.ConvertAll(c=>c.Label)));
 			_itemMenu=new SimpleTextMenu();
 			// The name and price menus are built from the same catalog in the same order, so row i
 			// of each and _catalog[i] always describe one item.
@@ -282,7 +281,6 @@ namespace JaldaVel
 		/// </summary>
 		void Error()
 		{
-			System.Console.Error.WriteLine("JDDBG gem error " + GameMain.I.PurchaseManager.ErrorID + " jewel=" + GameMain.I.GameData.User.Jewel);
 			switch (GameMain.I.PurchaseManager.ErrorID)
 			{
 			case rErrorKind.APP_CLOSED:
@@ -573,7 +571,6 @@ namespace JaldaVel
 					iGoods item=_catalog[_itemMenu.SelectNo];
 
 					bool purchased=item.Trade(_owner, _player, _playerData);
-					System.Console.Error.WriteLine("JDDBG trade " + item.ItemText + " " + purchased + " gold=" + _playerData.Gold + " items=" + _player.Status.ItemNum + " jewel=" + GameMain.I.GameData.User.Jewel);
 
 					if (purchased) // mousebuttonを押した時 商品がきちんと存在すれば商品一覧から削除
 					{

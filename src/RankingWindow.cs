@@ -56,7 +56,6 @@ namespace JaldaVel
 				}
 			}
 
-			System.Console.Error.WriteLine("JDDBG ranking " + string.Join("|", texts));
 			_list = new SimpleTextMenu();
 			_list.Initialize(1, Def.RankingLineNum, new rRect(Def.RankingWindowPosX, Def.RankingWindowPosY, Def.RankingWindowWidth, 30),
 							 rAnchor.At.CenterMiddle, true, texts);

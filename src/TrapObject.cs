@@ -88,8 +88,8 @@ namespace JaldaVel
                     chara.Message(TextD.Trap_OnStep, Name);
                 }
 
-                // Next(0, 99) gives 0 to 98, so a Probability of 99 or more always fires and 0
-                // never does.
+                // Next(0, 99) gives 0 to 99, so a Probability of 100 always fires and 0 never
+                // does.
                 if (GameMain.I.Random.Next(0, 99) < _data.Probability)
                 {
                     IFunction baseF = new FunctionForCharacter(chara, this, chara);

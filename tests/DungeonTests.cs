@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Alvanix.rLib;
 using JaldaVel.Data;
@@ -14,22 +13,8 @@ namespace JaldaVel.Tests
 		// New game, then Elias (up from the pub's start) and "Go": Dungeon_001 floor 1 is playable from ~frame 830.
 		static readonly string[] Enter = { "20 press Circle 2", "60 press Circle 2", "80 touch 480 272 2", "120 press Circle 2",
 			"300 press Circle 2", "400 press Circle 2", "500 press Up 2", "560 press Circle 2", "660 press Circle 2", "760 press Circle 2" };
-
-		/// <summary>Rewrites a run's dungeon save (as a suspend leaves it) after the edit.</summary>
-		static void EditSave(string docs, Action<GameData> edit)
-		{
-			Assert.True(InProcessGame.LoadSave(docs));
-			Environment.SetEnvironmentVariable("PSM_DOCUMENTS", docs);
-			try
-			{
-				edit(GameMain.I.GameData);
-				Assert.True(GameMain.I.SaveDungeonSaveData(0));
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("PSM_DOCUMENTS", InProcessGame.Documents);
-			}
-		}
+		// Continue from the title: a suspended run goes on in the dungeon, playable from ~frame 232.
+		static readonly string[] Continue = { "20 press Circle 2", "60 press Circle 2", "120 press Circle 2", "200 press Circle 2" };
 
 		/// <summary>Opens Dungeon_001 in this process through DungeonScene, as Continue does, on the floor and seed of the dungeon save.</summary>
 		static DungeonScene Open(int seed, int floor)
@@ -37,8 +22,8 @@ namespace JaldaVel.Tests
 			GameMain game = InProcessGame.Start();
 			game.GameData.Dungeon.RandomSeed = seed;
 			game.GameData.Dungeon.FloorNumber = floor;
+			game.GameData.Dungeon.IsFloorTransition = false;
 			game.GameData.Dungeon.ClearActionList();
-			Assert.True(game.SaveDungeonSaveData(0));
 			var scene = new DungeonScene();
 			scene.Load(new DungeonScene.InitData { isLoad = true, dungeon = DungeonID.Dungeon_001 });
 			for (int i = 0; i < 600 && DungeonManager.I.Player == null; i++)
@@ -52,6 +37,7 @@ namespace JaldaVel.Tests
 
 		static void Close(DungeonScene scene)
 		{
+			scene.Update(1 / 60f);	// the manager ends the (empty) replay: scripts run again
 			scene.Unload();
 			GameMain.I.GameData.Format();
 		}
@@ -92,7 +78,8 @@ namespace JaldaVel.Tests
 					Assert.Single(objects, o => o.Type == ObjectType.Event);	// the stairs
 					Assert.Contains(charas, c => c.Team == Team.Enemy);
 					Assert.InRange(objects.Count(o => o.Type == ObjectType.Item), 5, 22);
-					if (seed % 6 < 3) Assert.DoesNotContain(objects, o => o.Type == ObjectType.Trap);
+					Assert.Equal(seed % 6 >= 3, objects.Any(o => o.Type == ObjectType.Trap));	// traps from the fourth floor
+					if (seed % 6 == 3) Assert.True(charas.Count(c => c.Status.IsSleep) >= 9);	// its monster house (100%)
 					Assert.Equal(seed % 6 == 4, charas.Any(c => c.Team == Team.Neutral));	// the chapman on the fifth floor
 				}
 			}
@@ -102,8 +89,6 @@ namespace JaldaVel.Tests
 			}
 		}
 
-		static readonly string[] Continue = { "20 press Circle 2", "60 press Circle 2", "120 press Circle 2", "200 press Circle 2" };
-
 		/// <summary>
 		/// Suspends the run of a save folder on the given floor and seed, then continues it from the title: from frame 300,
 		/// "fights" rounds of auto-turn (a Cross tap) and attack, then side steps to the stairs on the floor that seed
@@ -111,7 +96,12 @@ namespace JaldaVel.Tests
 		/// </summary>
 		static void PlayFloor(string docs, int seed, int floor, int fights)
 		{
-			EditSave(docs, g => { g.Dungeon.RandomSeed = seed; g.Dungeon.FloorNumber = floor; g.User.IsDungeonBreak = true; });
+			Assert.True(InProcessGame.LoadSave(docs));
+			GameData data = GameMain.I.GameData;
+			data.Dungeon.RandomSeed = seed;
+			data.Dungeon.FloorNumber = floor;
+			data.User.IsDungeonBreak = true;	// as a suspend leaves it
+			Assert.True(InProcessGame.WriteSave(docs, true));
 			var input = new List<string>(Continue);
 			int f = 300;
 			for (int i = 0; i < fights; i++, f += 50)
@@ -183,8 +173,11 @@ namespace JaldaVel.Tests
 			Assert.Equal(1, data.User.DungeonPlayInfoList[0].DeepestFloor);
 
 			// the last floor (FloorMax 6): its stairs clear the dungeon, back to town with the items kept
+			int items = data.Player.Items.Count;
+			Assert.True(items > 0);	// picked up on the way
 			PlayFloor(docs, 1, 5, 0);
 			data = GameMain.I.GameData;
+			Assert.Equal(items, data.Player.Items.Count);
 			Assert.False(data.User.IsDungeonPlaying);
 			Assert.Equal(PlaceID.TownMain, data.User.Place);
 			Assert.Equal(1, data.User.DungeonPlayInfoList[0].DeepestFloor);
@@ -272,18 +265,6 @@ namespace JaldaVel.Tests
 			{
 				Close(scene);
 			}
-		}
-
-		[Fact]
-		public void Scratch()
-		{
-			string docs = "/tmp/je/s1";
-			if (Directory.Exists(docs)) Directory.Delete(docs, true);
-			Directory.CreateDirectory(docs);
-			Assert.Equal(0, GameProcess.Run(docs, Enter[0], Enter[1], Enter[2], Enter[3], Enter[4], Enter[5], Enter[6], Enter[7], Enter[8], Enter[9], "900 quit"));
-			int seed = int.Parse(Environment.GetEnvironmentVariable("JESEED") ?? "1");
-			int floor = int.Parse(Environment.GetEnvironmentVariable("JEFLOOR") ?? "0");
-			EditSave(docs, g => { g.Dungeon.RandomSeed = seed; g.Dungeon.FloorNumber = floor; g.User.IsDungeonBreak = true; });
 		}
 	}
 }

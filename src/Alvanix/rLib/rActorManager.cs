@@ -10,22 +10,30 @@ namespace Alvanix.rLib
 
 		public void Regist(rIActor actor, int priority = 0)
 		{
-			int i = _actors.FindLastIndex(a => a.Key <= priority) + 1;
-			_actors.Insert(i, new KeyValuePair<int, rIActor>(priority, actor));
+			lock (_actors)
+			{
+				int i = _actors.FindLastIndex(a => a.Key <= priority) + 1;
+				_actors.Insert(i, new KeyValuePair<int, rIActor>(priority, actor));
+			}
 		}
 
 		public void Remove(rIActor actor)
 		{
-			_actors.RemoveAll(a => a.Value == actor);
+			// Locked: the game's finalizers remove actors from the finalizer thread.
+			lock (_actors) _actors.RemoveAll(a => a.Value == actor);
 		}
 
 		public void Update(float delta)
 		{
 			// Actors may register or remove actors while updating: those removed are skipped, those
 			// added start on the next frame.
-			foreach (var a in _actors.ToArray())
+			KeyValuePair<int, rIActor>[] actors;
+			lock (_actors) actors = _actors.ToArray();
+			foreach (var a in actors)
 			{
-				if (_actors.Contains(a)) a.Value.Update(delta);
+				bool live;
+				lock (_actors) live = _actors.Contains(a);
+				if (live) a.Value.Update(delta);
 			}
 		}
 	}

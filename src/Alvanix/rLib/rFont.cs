@@ -39,7 +39,7 @@ namespace Alvanix.rLib
 
 		public void AddFontText(rFontText text)
 		{
-			if (!_texts.Contains(text)) _texts.Add(text);
+			lock (_texts) if (!_texts.Contains(text)) _texts.Add(text);
 		}
 
 		public void RemoveFontText(rFontText text)
@@ -50,12 +50,15 @@ namespace Alvanix.rLib
 		/// <summary>Called by rFontText.Dispose.</summary>
 		internal void Forget(rFontText text)
 		{
-			_texts.Remove(text);
+			// Locked: the game's finalizers dispose texts from the finalizer thread.
+			lock (_texts) _texts.Remove(text);
 		}
 
 		public void Render()
 		{
-			foreach (rFontText t in _texts.ToArray())
+			rFontText[] texts;
+			lock (_texts) texts = _texts.ToArray();
+			foreach (rFontText t in texts)
 			{
 				t.TextSprite.Render();
 			}
@@ -63,7 +66,7 @@ namespace Alvanix.rLib
 
 		public void Dispose()
 		{
-			_texts.Clear();
+			lock (_texts) _texts.Clear();
 			Texture.Dispose();
 		}
 	}

@@ -29,18 +29,22 @@ namespace Alvanix.rLib
 
 		public void Regist(rIRenderer renderer, int priority, string name)
 		{
-			int i = _entries.FindLastIndex(e => e.Priority <= priority) + 1;
-			_entries.Insert(i, new Entry { Renderer = renderer, Priority = priority, Name = name });
+			lock (_entries)
+			{
+				int i = _entries.FindLastIndex(e => e.Priority <= priority) + 1;
+				_entries.Insert(i, new Entry { Renderer = renderer, Priority = priority, Name = name });
+			}
 		}
 
 		public void Remove(rIRenderer renderer)
 		{
-			_entries.RemoveAll(e => e.Renderer == renderer);
+			// Locked: the game's finalizers remove renderers from the finalizer thread.
+			lock (_entries) _entries.RemoveAll(e => e.Renderer == renderer);
 		}
 
 		public void RemoveAll()
 		{
-			_entries.Clear();
+			lock (_entries) _entries.Clear();
 		}
 
 		public void Render()
@@ -48,7 +52,9 @@ namespace Alvanix.rLib
 			rCamera camera = rGraphics.I.Camera;
 			if (Camera != null) rGraphics.I.Camera = Camera;
 			// A renderer may register or remove others while drawing, so a copy is walked.
-			foreach (Entry e in _entries.ToArray())
+			Entry[] entries;
+			lock (_entries) entries = _entries.ToArray();
+			foreach (Entry e in entries)
 			{
 				e.Renderer.Render();
 			}

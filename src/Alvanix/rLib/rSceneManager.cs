@@ -50,15 +50,12 @@ namespace Alvanix.rLib
 			{
 				_jump = false;
 				currentSceneNo = _nextNo;
-				System.Console.Error.WriteLine("JEDBG scene " + _nextNo + " frame " + JEDBG);
 				if (_scene != null) _scene.Unload();
 				_scene = sceneFactory.Create(_nextNo);
 				if (_scene != null) _scene.Load(_nextData);
 			}
-			JEDBG++;
 			if (_scene != null) _scene.Update(delta);
 		}
-		public static int JEDBG;
 
 		public void Render()
 		{

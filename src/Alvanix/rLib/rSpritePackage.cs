@@ -23,9 +23,10 @@ namespace Alvanix.rLib
 			_isColor = isColor;
 		}
 
-		public void AddSprite(rSprite sprite) { _sprites.Add(sprite); }
-		public void RemoveSprite(rSprite sprite) { _sprites.Remove(sprite); }
-		public void RemoveSpriteAll() { _sprites.Clear(); }
+		// Locked: the game's finalizers remove sprites from the finalizer thread.
+		public void AddSprite(rSprite sprite) { lock (_sprites) _sprites.Add(sprite); }
+		public void RemoveSprite(rSprite sprite) { lock (_sprites) _sprites.Remove(sprite); }
+		public void RemoveSpriteAll() { lock (_sprites) _sprites.Clear(); }
 
 		public void Render()
 		{
@@ -33,7 +34,9 @@ namespace Alvanix.rLib
 			if (Camera != null) rGraphics.I.Camera = Camera;
 			rShader shader = Shader ?? (_isColor ? rGraphics.I.SpriteColorShader : rGraphics.I.SpriteShader);
 			rGraphics.I.PushMatrix(ref Matrix);
-			foreach (rSprite s in _sprites)
+			rSprite[] sprites;
+			lock (_sprites) sprites = _sprites.ToArray();
+			foreach (rSprite s in sprites)
 			{
 				s.Draw(s.Shader ?? shader, s.Texture ?? Texture);
 			}
@@ -43,7 +46,7 @@ namespace Alvanix.rLib
 
 		public void Dispose()
 		{
-			_sprites.Clear();
+			RemoveSpriteAll();
 		}
 	}
 }

@@ -1,0 +1,213 @@
+using System.Collections.Generic;
+using Alvanix.rLib;
+using JaldaVel.Data;
+using Sce.PlayStation.Core.Services;
+using Xunit;
+
+namespace JaldaVel.Tests
+{
+	[Collection("game")]
+	public class ShopOptionTests
+	{
+		const string Skip = "20 press Circle 2|60 press Circle 2|120 press Circle 2|400 press Circle 2|450 press Circle 2|";
+
+		static string[] Input(string lines)
+		{
+			return (Skip + lines).Split('|');
+		}
+
+		/// <summary>A frame of the menu with one button pressed, as the pad gives it.</summary>
+		static void Press(IMenuWindow menu, VButton button)
+		{
+			VirtualPad pad = GameMain.I.VirtualPad;
+			pad.Trig.Set(button);
+			pad.Repeat.Set(button);
+			menu.Update(1 / 60f);
+			pad.Trig.Clear();
+			pad.Repeat.Clear();
+		}
+
+		// New game; menu Addon, jewel exchange: a drug for 10 jewels; Alfine (up-left) buys it for 60G,
+		// then sells one back for 30G; Fred (up-right): staff roll, then a score and the unlocks; the
+		// ranking board (examined from (3,4)): Dungeon_001, its ranking; menu Option: the unlocked
+		// Bunny costume; menu Break saves.
+		[Fact]
+		public void TownShopRankingBoardAndStaffRollFromTheStart()
+		{
+			string docs = GameProcess.NewDocuments();
+			Assert.Equal(0, GameProcess.Run(docs, Input(
+				"520 press Triangle 3|560 press Down 2|580 press Down 2|600 press Circle 2|640 press Down 2|660 press Circle 2|" +
+				"720 press Circle 2|760 press Cross 2|800 press Cross 2|840 press Cross 2|" +
+				"880 press Up,Left 3|900 press Circle 3|960 press Circle 2|1000 press Down 2|1020 press Circle 2|1080 press Circle 2|" +
+				"1140 press Circle 3|1200 press Circle 2|1230 press Up 2|1250 press Circle 2|1300 press Circle 2|1340 press Cross 2|" +
+				"1400 press Up,Right 3|1422 press Circle 3|1480 press Circle 2|1520 press Circle 2|" +
+				"2200 press Down 3|2230 press Left 3|2260 press Left 3|2290 press Left 3|2320 press Right 3|" +
+				"2361 press Circle 3|2420 press Circle 2|2480 press Circle 2|2540 press Cross 2|" +
+				"2602 press Triangle 3|2640 press Down 2|2660 press Down 2|2680 press Down 2|2700 press Circle 2|2740 press Down 2|" +
+				"2760 press Down 2|2780 press Down 2|2800 press Down 2|2820 press Down 2|2840 press Down 2|2860 press Right 2|" +
+				"2880 press Cross 2|2920 press Down 2|2940 press Down 2|2960 press Circle 2|3020 press Circle 2|3080 press Circle 2|3200 quit")));
+
+			Assert.True(InProcessGame.LoadSave(docs));
+			GameData data = GameMain.I.GameData;
+			Assert.Equal(30, data.Player.Gold);
+			Assert.Equal(40, data.User.Jewel);
+			IItem item = Assert.Single(data.Player.Items);
+			Assert.Equal(ItemType.Drug, item.Type);
+			Assert.Equal(1200, Assert.Single(data.User.DungeonPlayInfoList[(int)DungeonID.Dungeon_001].Ranking.Entries).Score);
+			Assert.True(data.User.UnlockCostume[1]);
+			Assert.True(data.User.UnlockIllustTouch);
+			Assert.Equal(CostumeType.Bunny, data.Option.Cosutume);
+			data.Option.Cosutume = CostumeType.Normal;
+			data.Format();
+		}
+
+		/// <summary>Opens the shop, takes the goods of the row and closes it.</summary>
+		static void Choose(ShopMenu shop, int row)
+		{
+			shop.Create();
+			shop.Open(false);
+			for (int i = 0; i < row; i++) Press(shop, VButton.Down);
+			Press(shop, VButton.Decide);
+			shop.Dispose();
+		}
+
+		[Fact]
+		public void ShopSellsForGoldIntoABagBelow21AndBuysForThePurchasePrice()
+		{
+			GameData data = InProcessGame.Start().GameData;
+			try
+			{
+				var player = new PlayerCharacter(data.Player, null);
+				var owner = new PlayerCharacter(new PlayerData(), null);
+				owner.Status.AddItem(ItemFactory.Create(ItemType.Drug, 0));	// sale price 30G, purchase price 60G
+
+				data.Player.Gold = 29;
+				Choose(new ShopMenu(owner, player, true), 0);
+				Assert.Equal(29, data.Player.Gold);
+				Assert.Empty(data.Player.Items);
+
+				data.Player.Gold = 100;
+				for (int i = 0; i < 21; i++) data.Player.Items.Add(ItemFactory.Create(ItemType.Drug, 1));
+				Choose(new ShopMenu(owner, player, true), 0);
+				Assert.Equal(100, data.Player.Gold);
+				Assert.Equal(21, data.Player.Items.Count);
+
+				data.Player.Items.Clear();
+				Choose(new ShopMenu(owner, player, true), 0);
+				Assert.Equal(70, data.Player.Gold);
+				Assert.Single(data.Player.Items);
+				Assert.Equal(0, owner.Status.ItemNum);
+
+				Choose(new ShopMenu(owner, player, false), 0);
+				Assert.Equal(130, data.Player.Gold);
+				Assert.Empty(data.Player.Items);
+			}
+			finally
+			{
+				data.Format();
+			}
+		}
+
+		// Menu Option: BGM off, StepAttack on; Help: page button, then Decide through the 9 pages; Addon,
+		// jewel exchange: a drug for 10 jewels; gem shop: JWL001 refused; menu Break saves. Then Continue.
+		[Fact]
+		public void OptionsHelpAndAddonFromTheStartAndOptionsInTheNextRun()
+		{
+			string docs = GameProcess.NewDocuments();
+			Assert.Equal(0, GameProcess.Run(docs, Input(
+				"520 press Triangle 3|560 press Down 2|580 press Down 2|600 press Down 2|620 press Circle 2|" +
+				"660 press Right 2|680 press Down 2|700 press Down 2|720 press Right 2|740 press Cross 2|" +
+				"780 press Down 2|800 press Circle 2|840 press Right 2|860 press Circle 2|880 press Circle 2|900 press Circle 2|" +
+				"920 press Circle 2|940 press Circle 2|960 press Circle 2|980 press Circle 2|1000 press Circle 2|" +
+				"1040 press Up 2|1060 press Up 2|1080 press Circle 2|1120 press Down 2|1140 press Circle 2|1200 press Circle 2|" +
+				"1240 press Cross 2|1280 press Up 2|1300 press Circle 2|1360 press Circle 2|1420 press Cross 2|1460 press Cross 2|" +
+				"1500 press Down 2|1520 press Down 2|1540 press Down 2|1560 press Circle 2|1640 press Circle 2|1700 press Circle 2|1900 quit")));
+			Assert.True(InProcessGame.LoadSave(docs));
+			Assert.Equal(40, GameMain.I.GameData.User.Jewel);
+			Assert.Equal(ItemType.Drug, Assert.Single(GameMain.I.GameData.Player.Items).Type);
+
+			Assert.Equal(0, GameProcess.Run(docs, "20 press Circle 2", "60 press Circle 2", "120 press Circle 2", "200 press Circle 2", "400 quit"));
+			Assert.True(InProcessGame.LoadSave(docs));
+			OptionData option = GameMain.I.GameData.Option;
+			Assert.False(option.Bgm);
+			Assert.True(option.StepAttack);
+			Assert.True(option.Se);
+			Assert.Equal(0f, GameMain.I.SoundManager.MasterVolumeBgm);
+			option.Bgm = true;
+			option.StepAttack = false;
+			GameMain.I.GameData.Format();
+		}
+
+		[Fact]
+		public void JewelExchangeNeedsTheJewelsAndBagRoom()
+		{
+			GameData data = InProcessGame.Start().GameData;
+			try
+			{
+				var player = new PlayerCharacter(data.Player, null);
+				// As AddonMenuWindow builds it: one drug for 10 jewels, then the storages (25, 50, ...).
+				System.Action<int> trade = row => Choose(new ShopMenu(new List<IItem> { ItemFactory.Create(ItemType.Drug, 0) },
+					new short[] { 10 }, StorageExtendJewelData.sData, player), row);
+
+				data.User.Jewel = 9;
+				trade(0);
+				Assert.Equal(9, data.User.Jewel);
+				Assert.Empty(data.Player.Items);
+
+				data.User.Jewel = 50;
+				for (int i = 0; i < 21; i++) data.Player.Items.Add(ItemFactory.Create(ItemType.Drug, 1));
+				trade(0);
+				Assert.Equal(50, data.User.Jewel);
+				data.Player.Items.Clear();
+				trade(0);
+				Assert.Equal(40, data.User.Jewel);
+				Assert.Single(data.Player.Items);
+
+				data.User.Jewel = 24;
+				trade(1);
+				Assert.False(data.Town.PurchaseStorages[0]);
+				data.User.Jewel = 25;
+				trade(1);
+				Assert.True(data.Town.PurchaseStorages[0]);
+				Assert.Equal(0, data.User.Jewel);
+			}
+			finally
+			{
+				data.Format();
+				data.User.Jewel = 50;
+			}
+		}
+
+		[Fact]
+		public void GemShopListsSevenProductsAndCreditsJewelsOnlyForAPaidPurchase()
+		{
+			GameMain game = InProcessGame.Start();
+			LoguePurchase store = game.PurchaseManager;
+			System.Action frames = () => { for (int i = 0; i < 5; i++) store.Update(1 / 60f); };
+			int jewel = game.GameData.User.Jewel;
+			store.Reset();
+			store.GetAllItemInfo();
+			frames();
+			Assert.False(store.IsBusy);
+			List<iPurchaseItem> items = store.GetItemList();
+			Assert.Equal(new[] { "JWL001", "JWL002", "JWL003", "JWL004", "JWL005", "JWL006", "JWL007" }, items.ConvertAll(i => i.Label));
+
+			iPurchaseItem paid = null;
+			Assert.True(store.Purchase(items[0], i => paid = i));
+			frames();
+			Assert.True(store.IsError);
+			Assert.Equal(rErrorKind.BILLING_NOT_COMPLETE, store.ErrorID);
+			Assert.Equal(jewel, game.GameData.User.Jewel);
+			Assert.Null(paid);
+			store.Reset();
+
+			InAppPurchaseDialog.SetPaid("JWL001");
+			Assert.True(store.Purchase(items[0], i => paid = i));
+			frames();
+			Assert.False(store.IsError);
+			Assert.Equal(jewel + 100, game.GameData.User.Jewel);
+			Assert.NotNull(paid);
+			game.GameData.User.Jewel = jewel;
+		}
+	}
+}
