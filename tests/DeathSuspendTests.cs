@@ -28,6 +28,17 @@ namespace JaldaVel.Tests
 
 		static int Run(string docs, params string[][] parts) => GameProcess.Run(docs, parts.SelectMany(p => p).Where(l => l != "").ToArray());
 
+		// Into the dungeon from the start and quit there; the save then holds a known floor 1, suspended (seed 28: the
+		// enemies 17 steps away), so that Continue resumes there, playable from ~frame 400, the same every run.
+		static void EnterKnownFloor(string docs)
+		{
+			Assert.Equal(0, Run(docs, ToTheDungeon, new[] { "1600 quit" }));
+			Assert.True(InProcessGame.LoadSave(docs));
+			GameData g = GameMain.I.GameData;
+			(g.Dungeon.RandomSeed, g.Dungeon.FloorNumber, g.User.IsDungeonBreak) = (28, 0, true);
+			Assert.True(InProcessGame.WriteSave(docs, true));
+		}
+
 		static void AssertRunLost(GameData g)
 		{
 			Assert.False(g.User.IsDungeonPlaying);
@@ -42,14 +53,15 @@ namespace JaldaVel.Tests
 		public void DeathRevivesForThirtyJewelsOnlyThenTheRunIsLost()
 		{
 			string docs = GameProcess.NewDocuments();
-			string[] drinkRow0 = { "1500 press Triangle 3", "1540 press Circle 3", "1580 press Circle 3", "1620 press Circle 3" };
-			Assert.Equal(0, Run(docs, ToTheDungeon, drinkRow0,
+			EnterKnownFloor(docs);
+			string[] drinkRow0 = { "400 press Triangle 3", "440 press Circle 3", "480 press Circle 3", "520 press Circle 3" };
+			Assert.Equal(0, Run(docs, Continue, drinkRow0,
 				// dead: Yes, 50 jewels pay; the second poison, dead again: Yes, 20 are too few: the add-on menu,
 				// closed; asked again: No
-				new[] { "1750 press Circle 3", "1790 press Down 3", "1830 press Circle 3", "1900 press Triangle 3",
-					"1940 press Circle 3", "1980 press Circle 3", "2020 press Circle 3", "2150 press Circle 3",
-					"2190 press Down 3", "2230 press Circle 3", "2270 press Down 3", "2310 press Circle 3",
-					"2370 press Cross 3", "2450 press Up 3", "2490 press Circle 3", "3200 quit" }));
+				new[] { "650 press Circle 3", "690 press Down 3", "730 press Circle 3", "800 press Triangle 3",
+					"840 press Circle 3", "880 press Circle 3", "920 press Circle 3", "1050 press Circle 3",
+					"1090 press Down 3", "1130 press Circle 3", "1170 press Down 3", "1210 press Circle 3",
+					"1270 press Cross 3", "1350 press Up 3", "1390 press Circle 3", "2100 quit" }));
 			Assert.True(InProcessGame.LoadSave(docs));
 			Assert.Equal(20, GameMain.I.GameData.User.Jewel);
 			AssertRunLost(GameMain.I.GameData);
@@ -59,8 +71,9 @@ namespace JaldaVel.Tests
 		public void RetireLosesTheRunWithoutTheReviveOffer()
 		{
 			string docs = GameProcess.NewDocuments();
-			Assert.Equal(0, Run(docs, ToTheDungeon, Break(1500, true),
-				new[] { "1880 press Up 3", "1920 press Circle 3", "2020 press Circle 3", "2900 quit" }));
+			EnterKnownFloor(docs);
+			Assert.Equal(0, Run(docs, Continue, Break(400, true),
+				new[] { "780 press Up 3", "820 press Circle 3", "920 press Circle 3", "1800 quit" }));
 			Assert.True(InProcessGame.LoadSave(docs));
 			Assert.Equal(50, GameMain.I.GameData.User.Jewel);
 			AssertRunLost(GameMain.I.GameData);
@@ -70,12 +83,13 @@ namespace JaldaVel.Tests
 		public void SuspendThenResumeReplaysTheFloorAndPlayGoesOn()
 		{
 			string docs = GameProcess.NewDocuments();
+			EnterKnownFloor(docs);
 			// equip the insured sword (row 2), drink the drug of row 6, suspend
-			Assert.Equal(0, Run(docs, ToTheDungeon, new[] { "1500 press Triangle 3", "1540 press Circle 3",
-				"1580 press Down 3", "1620 press Down 3", "1660 press Circle 3", "1700 press Circle 3",
-				"1760 press Triangle 3", "1800 press Circle 3", "1830 press Down 3", "1850 press Down 3",
-				"1870 press Down 3", "1890 press Down 3", "1910 press Down 3", "1930 press Down 3",
-				"1960 press Circle 3", "2000 press Circle 3" }, Break(2100, false), new[] { "2540 press Circle 3", "3000 quit" }));
+			Assert.Equal(0, Run(docs, Continue, new[] { "400 press Triangle 3", "440 press Circle 3",
+				"480 press Down 3", "520 press Down 3", "560 press Circle 3", "600 press Circle 3",
+				"660 press Triangle 3", "700 press Circle 3", "730 press Down 3", "750 press Down 3",
+				"770 press Down 3", "790 press Down 3", "810 press Down 3", "830 press Down 3",
+				"860 press Circle 3", "900 press Circle 3" }, Break(1000, false), new[] { "1440 press Circle 3", "1900 quit" }));
 			Assert.True(InProcessGame.LoadSave(docs));
 			GameData g = GameMain.I.GameData;
 			Assert.True(g.User.IsDungeonPlaying && g.User.IsDungeonBreak);
