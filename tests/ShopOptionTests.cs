@@ -27,9 +27,9 @@ namespace JaldaVel.Tests
 			pad.Repeat.Clear();
 		}
 
-		// New game; menu Addon, jewel exchange: a drug for 10 jewels; Alfine (up-left) buys it for 60G,
-		// then sells one back for 30G; Fred (up-right): staff roll, then a score and the unlocks; the
-		// ranking board (examined from (3,4)): Dungeon_001, its ranking; menu Option: the unlocked
+		// New game; menu Addon, jewel exchange: two drugs for 10 jewels each; Alfine (up-left) buys both
+		// for 30G each, then sells one back for 60G; Fred (up-right): staff roll, then a score and the
+		// unlocks; the ranking board (examined from (3,4)): Dungeon_001, its ranking; menu Option: the unlocked
 		// Bunny costume; menu Break saves.
 		[Fact]
 		public void TownShopRankingBoardAndStaffRollFromTheStart()
@@ -37,20 +37,20 @@ namespace JaldaVel.Tests
 			string docs = GameProcess.NewDocuments();
 			Assert.Equal(0, GameProcess.Run(docs, Input(
 				"520 press Triangle 3|560 press Down 2|580 press Down 2|600 press Circle 2|640 press Down 2|660 press Circle 2|" +
-				"720 press Circle 2|760 press Cross 2|800 press Cross 2|840 press Cross 2|" +
-				"880 press Up,Left 3|900 press Circle 3|960 press Circle 2|1000 press Down 2|1020 press Circle 2|1080 press Circle 2|" +
-				"1140 press Circle 3|1200 press Circle 2|1230 press Up 2|1250 press Circle 2|1300 press Circle 2|1340 press Cross 2|" +
-				"1400 press Up,Right 3|1422 press Circle 3|1480 press Circle 2|1520 press Circle 2|" +
-				"2200 press Down 3|2230 press Left 3|2260 press Left 3|2290 press Left 3|2320 press Right 3|" +
-				"2361 press Circle 3|2420 press Circle 2|2480 press Circle 2|2540 press Cross 2|" +
-				"2602 press Triangle 3|2640 press Down 2|2660 press Down 2|2680 press Down 2|2700 press Circle 2|2740 press Down 2|" +
-				"2760 press Down 2|2780 press Down 2|2800 press Down 2|2820 press Down 2|2840 press Down 2|2860 press Right 2|" +
-				"2880 press Cross 2|2920 press Down 2|2940 press Down 2|2960 press Circle 2|3020 press Circle 2|3080 press Circle 2|3200 quit")));
+				"720 press Circle 2|740 press Circle 2|790 press Cross 2|830 press Cross 2|870 press Cross 2|" +
+				"910 press Up,Left 3|930 press Circle 3|990 press Circle 2|1030 press Down 2|1050 press Circle 2|1110 press Circle 2|" +
+				"1140 press Circle 2|1200 press Circle 3|1260 press Circle 2|1290 press Up 2|1310 press Circle 2|1360 press Circle 2|" +
+				"1400 press Cross 2|1460 press Up,Right 3|1482 press Circle 3|1540 press Circle 2|1580 press Circle 2|" +
+				"2260 press Down 3|2290 press Left 3|2320 press Left 3|2350 press Left 3|2380 press Right 3|" +
+				"2421 press Circle 3|2480 press Circle 2|2540 press Circle 2|2600 press Cross 2|" +
+				"2662 press Triangle 3|2700 press Down 2|2720 press Down 2|2740 press Down 2|2760 press Circle 2|2800 press Down 2|" +
+				"2820 press Down 2|2840 press Down 2|2860 press Down 2|2880 press Down 2|2900 press Down 2|2920 press Right 2|" +
+				"2940 press Cross 2|2980 press Down 2|3000 press Down 2|3020 press Circle 2|3080 press Circle 2|3140 press Circle 2|3260 quit")));
 
 			Assert.True(InProcessGame.LoadSave(docs));
 			GameData data = GameMain.I.GameData;
-			Assert.Equal(30, data.Player.Gold);
-			Assert.Equal(40, data.User.Jewel);
+			Assert.Equal(0, data.Player.Gold);
+			Assert.Equal(30, data.User.Jewel);
 			IItem item = Assert.Single(data.Player.Items);
 			Assert.Equal(ItemType.Drug, item.Type);
 			Assert.Equal(1200, Assert.Single(data.User.DungeonPlayInfoList[(int)DungeonID.Dungeon_001].Ranking.Entries).Score);
@@ -79,11 +79,11 @@ namespace JaldaVel.Tests
 			{
 				var player = new PlayerCharacter(data.Player, null);
 				var owner = new PlayerCharacter(new PlayerData(), null);
-				owner.Status.AddItem(ItemFactory.Create(ItemType.Drug, 0));	// sale price 30G, purchase price 60G
+				owner.Status.AddItem(ItemFactory.Create(ItemType.Drug, 0));	// sale price 60G, purchase price 30G
 
-				data.Player.Gold = 29;
+				data.Player.Gold = 59;
 				Choose(new ShopMenu(owner, player, true), 0);
-				Assert.Equal(29, data.Player.Gold);
+				Assert.Equal(59, data.Player.Gold);
 				Assert.Empty(data.Player.Items);
 
 				data.Player.Gold = 100;
@@ -94,12 +94,12 @@ namespace JaldaVel.Tests
 
 				data.Player.Items.Clear();
 				Choose(new ShopMenu(owner, player, true), 0);
-				Assert.Equal(70, data.Player.Gold);
+				Assert.Equal(40, data.Player.Gold);
 				Assert.Single(data.Player.Items);
 				Assert.Equal(0, owner.Status.ItemNum);
 
 				Choose(new ShopMenu(owner, player, false), 0);
-				Assert.Equal(130, data.Player.Gold);
+				Assert.Equal(70, data.Player.Gold);
 				Assert.Empty(data.Player.Items);
 			}
 			finally
