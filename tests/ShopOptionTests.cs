@@ -16,17 +16,6 @@ namespace JaldaVel.Tests
 			return (Skip + lines).Split('|');
 		}
 
-		/// <summary>A frame of the menu with one button pressed, as the pad gives it.</summary>
-		static void Press(IMenuWindow menu, VButton button)
-		{
-			VirtualPad pad = GameMain.I.VirtualPad;
-			pad.Trig.Set(button);
-			pad.Repeat.Set(button);
-			menu.Update(1 / 60f);
-			pad.Trig.Clear();
-			pad.Repeat.Clear();
-		}
-
 		// New game; menu Addon, jewel exchange: two drugs for 10 jewels each; Alfine (up-left) buys both
 		// for 30G each, then sells one back for 60G; Fred (up-right): staff roll, then a score and the
 		// unlocks; the ranking board (examined from (3,4)): Dungeon_001, its ranking; menu Option: the unlocked
@@ -66,8 +55,8 @@ namespace JaldaVel.Tests
 		{
 			shop.Create();
 			shop.Open(false);
-			for (int i = 0; i < row; i++) Press(shop, VButton.Down);
-			Press(shop, VButton.Decide);
+			for (int i = 0; i < row; i++) Pad.Press(shop, VButton.Down);
+			Pad.Press(shop, VButton.Decide);
 			shop.Dispose();
 		}
 

@@ -103,4 +103,19 @@ namespace JaldaVel.Tests
 			}
 		}
 	}
+
+	/// <summary>Drives a window in this process as the pad does.</summary>
+	public static class Pad
+	{
+		/// <summary>A frame of the window with one button pressed.</summary>
+		public static void Press(IMenuWindow window, VButton button)
+		{
+			VirtualPad pad = GameMain.I.VirtualPad;
+			pad.Trig.Set(button);
+			pad.Repeat.Set(button);
+			window.Update(1 / 60f);
+			pad.Trig.Clear();
+			pad.Repeat.Clear();
+		}
+	}
 }

@@ -57,12 +57,7 @@ namespace JaldaVel.Tests
 		// A press of one button on a window, then a frame with nothing pressed.
 		static void Press(IMenuWindow window, VButton button)
 		{
-			VirtualPad pad = GameMain.I.VirtualPad;
-			pad.Trig.Set(button);
-			pad.Repeat.Set(button);
-			window.Update(1 / 60f);
-			pad.Trig.Clear();
-			pad.Repeat.Clear();
+			Pad.Press(window, button);
 			window.Update(1 / 60f);
 		}
 
