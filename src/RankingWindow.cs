@@ -6,7 +6,7 @@ namespace JaldaVel
 {
 	/// <summary>
 	/// One dungeon's ranking: Def.RankingLineNum ranks a page, and the detail of the rank under
-	/// the cursor below them. Decide or Cancel closes it.
+	/// the cursor below them. Decide or Cancel closes it; Shoot opens a TweetDialog over it.
 	/// </summary>
 	public class RankingWindow : IMenuWindow
 	{
@@ -14,6 +14,7 @@ namespace JaldaVel
 		private SimpleTextMenu _list;
 		private SimpleTextMenu _detail;
 		private int _cursorNo;
+		private TweetDialog _tweetDialog;
 
 		public bool IsOpen { get { return (null != _list && _list.IsOpen); } }
 
@@ -100,6 +101,24 @@ namespace JaldaVel
 		{
 			if (null == _list)
 			{
+				return;
+			}
+
+			if (null != _tweetDialog)
+			{
+				// The platform UI takes the touches while the dialog shows and while its tweet is on its way.
+				GameMain.I.UIManager.IsEnable = _tweetDialog.IsOpen || GameMain.I.Twitter.IsBusy;
+				if (GameMain.I.UIManager.IsEnable)
+				{
+					return;
+				}
+				_tweetDialog = null;
+			}
+			if (GameMain.I.VirtualPad.Trig.Check(VButton.Shoot))
+			{
+				_tweetDialog = new TweetDialog();
+				_tweetDialog.Show();
+				GameMain.I.UIManager.IsEnable = true;
 				return;
 			}
 

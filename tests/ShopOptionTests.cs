@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Alvanix.rLib;
 using JaldaVel.Data;
+using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.Core.Services;
+using Sce.PlayStation.HighLevel.UI;
 using Xunit;
 
 namespace JaldaVel.Tests
@@ -48,6 +51,52 @@ namespace JaldaVel.Tests
 			Assert.Equal(CostumeType.Bunny, data.Option.Cosutume);
 			data.Option.Cosutume = CostumeType.Normal;
 			data.Format();
+		}
+
+		// Square over a ranking: the tweet dialog, and the ranking takes no pad; Tweet (touched) hands the text to
+		// LogueTwitter, the sign-in is refused and its error dialog holds the game until OK; then the ranking takes
+		// the pad again. Cancel (touched): nothing is posted.
+		[Fact]
+		public void RankingWindowOpensTheTweetDialogAndARefusedTweetHoldsTheGameUntilOK()
+		{
+			GameMain game = InProcessGame.Start();
+			var dialogs = (List<Dialog>)typeof(UISystem).GetField("Dialogs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			// A touch lifted at screen x y, taken by the platform UI as UIManager.Update does.
+			System.Action<float, float> touch = (x, y) =>
+			{
+				if (game.UIManager.IsEnable) UISystem.Update(new List<TouchData> { new TouchData { Status = TouchStatus.Up, X = x / 960f - 0.5f, Y = y / 544f - 0.5f } });
+			};
+			var window = new RankingWindow(DungeonID.Dungeon_001);
+			window.Create();
+			window.Open();
+
+			Pad.Press(window, VButton.Shoot);
+			Assert.True(Assert.IsType<TweetDialog>(Assert.Single(dialogs)).IsOpen);
+			Pad.Press(window, VButton.Cancel);
+			Assert.True(window.IsOpen);
+			touch(481, 270);
+			game.Twitter.Update(1 / 60f);
+			Assert.Equal("Could not sign in to Twitter.", Assert.IsType<ErrorDialog>(Assert.Single(dialogs)).Message);
+			Assert.True(game.Twitter.IsBusy);
+			Assert.True(game.UIManager.IsEnable);
+			touch(240, 130);
+			Assert.False(game.Twitter.IsBusy);
+			Pad.Press(window, VButton.Cancel);
+			Assert.False(window.IsOpen);
+			Assert.False(game.UIManager.IsEnable);
+			window.Dispose();
+
+			window = new RankingWindow(DungeonID.Dungeon_001);
+			window.Create();
+			window.Open();
+			Pad.Press(window, VButton.Shoot);
+			touch(158, 270);
+			Assert.Empty(dialogs);
+			Assert.False(game.Twitter.IsBusy);
+			Pad.Press(window, VButton.Cancel);
+			Assert.False(window.IsOpen);
+			Assert.False(game.UIManager.IsEnable);
+			window.Dispose();
 		}
 
 		/// <summary>Opens the shop, takes the goods of the row and closes it.</summary>
