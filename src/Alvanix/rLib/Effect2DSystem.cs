@@ -123,10 +123,10 @@ namespace Alvanix.rLib
                 NowFrame = -2;
                 IsVisible = false;
                 effectID = -1;
-                TPlayerPos = null;
-                TEnemyPos = null;
-                TPlayerZ = null;
-                TEnemyZ = null;
+                TPlayerPos = new rVector2i[EFFECT_LIST_MAX];
+                TEnemyPos = new rVector2i[EFFECT_LIST_MAX];
+                TPlayerZ = new float[EFFECT_LIST_MAX];
+                TEnemyZ = new float[EFFECT_LIST_MAX];
                 FillLineSPos = null;
                 FillLineEPos = null;
                 AnimeLineSPos = null;
@@ -415,7 +415,7 @@ namespace Alvanix.rLib
                 destData.AnimeData[i].EndTarget = srcData.AnimeData[i].EndTarget;
                 destData.AnimeData[i].Move_f = srcData.AnimeData[i].Move_f;
                 destData.AnimeData[i].TargetMax = srcData.AnimeData[i].TargetMax;
-                destData.AnimeData[i].C_Data_ID = srcData.AnimeData[i].C_Data_ID;
+                destData.AnimeData[i].C_Data_ID = srcData.AnimeData[i].C_Data_ID < 0 ? -1 : srcData.AnimeData[i].C_Data_ID - srcId * _layerNum + destId * _layerNum;
                 destData.AnimeData[i].ShiftX = srcData.AnimeData[i].ShiftX;
                 destData.AnimeData[i].ShiftY = srcData.AnimeData[i].ShiftY;
             }
@@ -472,8 +472,12 @@ namespace Alvanix.rLib
             int destSubNo = destId * _layerNum;
             for (int i = 0; i < _layerNum; i++)
             {
-                if (_subData[srcSubNo + i].effectID != -1)
+                if (_subData[srcSubNo + i] != null && _subData[srcSubNo + i].effectID != -1)
                 {
+                    if (_subData[destSubNo + i] == null)
+                    {
+                        _subData[destSubNo + i] = new EffectData();
+                    }
                     CopySubData(srcSubNo + i, destSubNo + i);
                 }
             }
@@ -747,7 +751,7 @@ namespace Alvanix.rLib
                 return false;
             }
 
-            return 0 <= _data[no].NowFrame;
+            return _data[no] != null && 0 <= _data[no].NowFrame;
         }
 
         public bool GetAllEnable()
