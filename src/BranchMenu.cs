@@ -12,6 +12,7 @@ namespace JaldaVel
         private bool _isRegist = false;
         private float _timer = -1;
         private int _initSelect;
+        private bool _isSelfActor = false;
 		
 		public bool IsSelected {
 			get {
@@ -75,7 +76,12 @@ namespace JaldaVel
 			// auto set.
 			if(_isRegist) {
 				GameMain.I.RootLayer.Remove(_branchMenu);
-				GameMain.I.ActorManager.Remove(_branchMenu);
+				if(_isSelfActor) {
+					GameMain.I.ActorManager.Remove(this);
+				}
+				else {
+					GameMain.I.ActorManager.Remove(_branchMenu);
+				}
 			}
 			
 			_branchMenu.Dispose();
@@ -127,6 +133,7 @@ namespace JaldaVel
 				GameMain.I.RootLayer.Regist(_branchMenu, 8, "Branch");
 				GameMain.I.ActorManager.Regist(this, 0);
 				_isRegist = true;
+				_isSelfActor = true;
 			}
 			
 			_branchMenu.CanCancel = canCancel;
@@ -157,9 +164,10 @@ namespace JaldaVel
 				_timer -= delta;
 				if(_timer <= 0) {
 					_timer = -1;
-					// Reopens through the two-argument overload with auto = _isRegist, which
-					// registers the inner menu again and resets CanCancel to false.
-					Open(_initSelect, _isRegist);
+					// Opens the inner menu only; registration and CanCancel were set by the wait overload.
+					bool canCancel = _branchMenu.CanCancel;
+					_branchMenu.Open(_initSelect);
+					_branchMenu.CanCancel = canCancel;
 				}
 			}
 			_branchMenu.Update(delta);
