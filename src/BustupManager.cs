@@ -19,6 +19,18 @@ namespace JaldaVel {
 		public BustupManager() {}
 
 		public void Dispose() {
+			_inEase.Stop();
+			_outEase.Stop();
+			if (_inBustup != null) {
+				_inBustup.Dispose();
+				_inBustup = null;
+			}
+			if (_outBustup != null) {
+				_outBustup.Dispose();
+				_outBustup = null;
+			}
+			for (int i = 0; i < _files.Length; i++)
+				_files[i].file = null;
 			for (int i = 0; i < _textures.Length; i++) {
 				if (_textures[i] != null) {
 					_textures[i].Dispose();
