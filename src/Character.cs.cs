@@ -332,12 +332,11 @@ namespace JaldaVel
             this.IsVisible = true;
         }
         /// <summary>
-        /// The finalizer calls Dispose as well, so Dispose must tolerate a second call. Setting
+        /// The finalizer leaves the shared managers alone; only Dispose releases resources. Setting
         /// _shadow to null after deleting it keeps the delete to one time.
         /// </summary>
         ~CharacterRenderer()
         {
-            Dispose();
         }
         public virtual void Dispose()
         {
@@ -346,6 +345,7 @@ namespace JaldaVel
                 GameMain.I.IconSymbolSprite.DeleteSprite(_shadow);
                 _shadow = null;
             }
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>
