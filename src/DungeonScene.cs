@@ -80,9 +80,11 @@ namespace JaldaVel {
 			GameMain.I.MessageWindow.Close();
 			GameMain.I.ScriptManager.BustupManager.ClearResource();
 
-			// _dungeonDB is only made in InitializeProc, so unloading before that step has run
-			// would hit a null here.
-			_dungeonDB.UnloadData();
+			// _dungeonDB is only made in InitializeProc, so it is still null here if unloading
+			// comes before that step has run.
+			if (null != _dungeonDB) {
+				_dungeonDB.UnloadData();
+			}
 
 			if (GameMain.I.SceneManager.currentSceneNo != (int)SceneID.DungeonStatus) {
 				// DungeonStatusに飛ぶ以外はdungeon managerのリソースも切る
