@@ -42,6 +42,7 @@ namespace JaldaVel
         /// </summary>
         public void Dispose()
         {
+            GC.SuppressFinalize(this);
             _manager.Unload(this);
             _manager.Destroy(this);
             // -1 marks the slot as released; later forwarding calls then pass -1 to the 2D system.
