@@ -59,6 +59,9 @@ namespace JaldaVel
 		/// <summary> 初期配置した場所を保持し続けるキャラクター </summary>
 		private CharacterBase _fixCharacter;
 
+		/// <summary> ランダム組み合わせスキルで選んだ機能の番号 </summary>
+		private int _skillRandomIndex;
+
 		/// <summary>
 		/// ターン更新中に移動を行うという処理を
 		/// 気楽に行えるようにするのが目的。
@@ -698,7 +701,10 @@ namespace JaldaVel
 					{ if (i.Type != FunctionType.None) { ++count; } }
 					// The picked index counts only the non-null entries but indexes the whole
 					// array, so it assumes non-null functions come first.
-					int random = GameMain.I.Random.Next(0, count - 1);
+					// The check-only pass picks the index and the real pass reuses it.
+					if (DungeonCharacter.sNormalAttack.IsCheckOnly)
+					{ _skillRandomIndex = GameMain.I.Random.Next(0, count - 1); }
+					int random = _skillRandomIndex;
 					var f = _status.SkillData.Func[random];
 					if (f.Param==0)
 					{ f.Param = _status.EnemyData.Skill.Param; }
