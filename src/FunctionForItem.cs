@@ -146,9 +146,9 @@ namespace JaldaVel
 				// 対象がワンド
 				if (TargetWand != null)
 				{
-					// Sets the charge count to param rather than adding to it, and the byte cast
+					// Adds param to the charge count, and the byte cast
 					// keeps only the low 8 bits.
-					TargetWand.Quantity = (byte)param;
+					TargetWand.Quantity = (byte)(TargetWand.Quantity + param);
 					isExecute = inhibition = true;
 				}
 				break;

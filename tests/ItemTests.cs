@@ -155,8 +155,9 @@ namespace JaldaVel.Tests
 			sword.Performance = sword.ItemData.Limit;
 			Assert.False(onSword.Execute(new FunctionInfo(FunctionType.BuildupSword, 1)));	// not past the limit
 			ItemWand wand = (ItemWand)ItemFactory.Create(ItemType.Wand, 0);
+			int charges = wand.Quantity;
 			Assert.True(new FunctionForItem(player, "scroll", wand).Execute(new FunctionInfo(FunctionType.StickIncrease, 5)));
-			Assert.Equal(5, wand.Quantity);
+			Assert.Equal(charges + 5, wand.Quantity);	// adds to the charges left
 
 			otherData.MaxHP = 30; otherData.HP = 20;
 			ItemFactory.Create(ItemType.Drug, 0).Hit(player, other);	// a thrown drug works on whom it hits (HpUp 25)
