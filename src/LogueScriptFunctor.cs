@@ -844,7 +844,9 @@ namespace JaldaVel
 						{
 							Constant constant = (Constant)script.GetParam(line, script.Pos++);
 							int distance = script.GetParamWithFlagConvert(line, script.Pos++);
-							if(constant == Constant.Up)
+							if(target == null)
+								toPos = new TilePos();
+							else if(constant == Constant.Up)
 								toPos = target.Pos - TilePos.Y1 * distance;
 							else if(constant == Constant.Down)
 								toPos = target.Pos + TilePos.Y1 * distance;
