@@ -158,21 +158,23 @@ namespace JaldaVel
 		// レジストスタックからデータ抜き取り
 		public void UnloadResource()
 		{
-			// Assumes Init has already run, since both renderer arrays are read without a null
-			// check.
+			// The renderer arrays exist only once Init has run, so each is checked before use.
 			if (_mapHeadData == null)	return;
 			
 			//-------------------------------------------
 			// アニメチップ
 			//-------------------------------------------
 			_mapHeadData = null;
+			IsReady = false;
 			
 			//-------------------------------------------
 			// RenderInfo
 			//-------------------------------------------
+			if (_backRenderer != null)
 			for (int i = 0; i < 4; i++) {
 				_backRenderer[i].Dispose();
 			}
+			if (_frontRenderer != null)
 			for (int i = 0; i < 4; i++) {
 				_frontRenderer[i].Dispose();
 			}
@@ -337,6 +339,8 @@ namespace JaldaVel
 		public bool DestroyMap()
 		{
 			_mapSizePix = rVector2i.Zero;
+			_mapchipDataInfo = null;
+			MapID = -1;
 			
 			//--------------------------------
 			// 地図レンダラーの解体
@@ -415,7 +419,7 @@ namespace JaldaVel
 							
 							// 描画データを詰める
 							//  ・たまに画像順序がずれるのでその対応
-							if (l == 5 && 0 <= val && pHead.ImgTable[val].Pos == 31)	continue;
+							if (l == 5 && 0 <= val && pHead.ImgTable[val].Pos == 31)	{ ChipMap[l, y, x] = -1; continue; }
 							ChipMap[l, y, x] = val;
 							
 							// Counts chips per layer and per texture so that CreateBuffer can size
