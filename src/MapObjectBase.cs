@@ -256,18 +256,18 @@ namespace JaldaVel
         public virtual void Mimic(IconSymbolCut spriteno)
         {
             // A second call while mimicking keeps the first mimic sprite.
-            if (_mimicSprite == null)
+            if (_mimicSprite == null && _iconCut != null)
             {
-                if (_iconCut != null)
-                {
-                    _mimicSprite = _iconCut.GetSprite((int)spriteno, rAnchor.At.CENTER, true);
-                }
+                _mimicSprite = _iconCut.GetSprite((int)spriteno, rAnchor.At.CENTER, true);
                 _mimicSprite.Matrix.M41 = RenderPos.x;
                 _mimicSprite.Matrix.M42 = RenderPos.y;
                 _mimicSprite.Matrix.M43 = -5005.0f + Pos.y;
                 // A mimic sprite is always drawn at scale 2, whatever the object's own Scale.
                 _mimicSprite.Matrix.M11 = _mimicSprite.Matrix.M22 = _mimicSprite.Matrix.M33 = 2.0f;
-                _sprite.IsVisible = false;
+                if (_sprite != null)
+                {
+                    _sprite.IsVisible = false;
+                }
             }
         }
         
@@ -280,7 +280,10 @@ namespace JaldaVel
                     _iconCut.DeleteSprite(_mimicSprite);
                 }
                 _mimicSprite = null;
-                _sprite.IsVisible = true;
+                if (_sprite != null)
+                {
+                    _sprite.IsVisible = true;
+                }
             }
         }
 
