@@ -398,7 +398,7 @@ namespace JaldaVel
 							}
 							for (int i=0;i<=cnt;++i) {
 								var f = _message.Peek();
-								f.text.Dispose();
+								f.text.Clear();
 								_message.Dequeue();
 								_message.Enqueue(f);
 							}
