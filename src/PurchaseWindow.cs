@@ -449,10 +449,12 @@ namespace JaldaVel
 
 		public bool Create()
 		{
-			// An empty catalog builds no menus, and Open, Update and Dispose then use the menus
-			// set up by the field initialisers instead.
+			// An empty catalog builds only the explain window, and Open, Update and Dispose then
+			// use the list menus set up by the field initialisers instead.
 			if (_catalog.Count<=0)
 			{
+				_explainMenu=new ItemExplainMenuWindow(_owner);
+				_explainMenu.Create();
 				return false;
 			}
 			// メニュー
