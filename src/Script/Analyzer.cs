@@ -137,7 +137,7 @@ namespace JaldaVel.Script
                 script.Sentences[ i ].State = Sentence.EState.Init;
             }
             // 最初のフレームは実行フラグを立てる（念のため最大数までフレームフラグチェック）
-            for( int i = 0; i < script.Sentences[ 0 ].Stack; i++ )
+            for( int i = 0; i < script.Sentences[ 0 ].Stack && i < script.LineNum; i++ )
             {
                 // Activates the lines of the first frame. This reads Sentences[0].Stack, so there
                 // is always at least one line here because LineNum was checked above.

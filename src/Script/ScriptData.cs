@@ -25,7 +25,7 @@ namespace JaldaVel.Script
                 Sentences[ i ].State = Sentence.EState.Init;
             }
 
-            for(int i = 0; i < Sentences[ 0 ].Stack; i++ ) {
+            for(int i = 0; i < Sentences[ 0 ].Stack && i < LineNum; i++ ) {
                 Sentences[ i ].State = Sentence.EState.Active;
             }
             ActiveLineNo = 1;
