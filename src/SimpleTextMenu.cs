@@ -124,8 +124,8 @@ namespace JaldaVel {
 				for (int i = 0; i < _fonts.Length; i++) {
 					_pageList.GetItemRect(i, ref r);
 					var m = _fonts[i].Matrix;
-					m.M41 = r.x;
-					m.M42 = r.y;
+					m.M41 = r.x + _position.x;
+					m.M42 = r.y + _position.y;
 					_fonts[i].Matrix = m;
 				}
 			}
@@ -370,7 +370,7 @@ namespace JaldaVel {
 				= true;
 			}
 
-			if (CursorNo >= 0) {
+			if (init >= 0) {
 				// Setting this to -1 makes Update place the cursor again even if the cursor number
 				// has not changed.
 				_cursorIdx = -1;
@@ -446,14 +446,17 @@ namespace JaldaVel {
 
 			var blist = new List<bool>(_usableList);
 			blist.RemoveAt(no);
+			blist.Add(true);
 			_usableList = blist.ToArray();
 
 			blist = new List<bool>(_visibleList);
 			blist.RemoveAt(no);
+			blist.Add(true);
 			_visibleList = blist.ToArray();
 
 			var clist = new List<rVector4>(_colorList);
 			clist.RemoveAt(no);
+			clist.Add(Def.MenuTextColor);
 			_colorList = clist.ToArray();
 
 			_pageList.ItemNum--;
@@ -564,12 +567,16 @@ namespace JaldaVel {
 						_pageList.Up();
 					} else {
 						_pageList.CursorNo = _pageList.ItemNumPerPage - 1;
+						_cursorIdx = -1;
+						_cursor.IsVisible = IsSelectVisible && IsVisible && IsFocus;
 					}
 				} else if (repeat.Check(VButton.Down)) {
 					if (CursorNo >= 0) {
 						_pageList.Down();
 					} else {
 						_pageList.CursorNo = 0;
+						_cursorIdx = -1;
+						_cursor.IsVisible = IsSelectVisible && IsVisible && IsFocus;
 					}
 				}
 
