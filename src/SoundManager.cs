@@ -194,6 +194,7 @@ namespace JaldaVel
 			if( _seDic.TryGetValue( id, out se ) == true )
 			{
 				se.Stop();
+				se.Unload();			//サウンドのアンロード
 				_seDic.Remove( id );
 				
 				// リソース解放
@@ -206,6 +207,7 @@ namespace JaldaVel
 			if( _jingleDic.TryGetValue( id, out se ) == true )
 			{
 				se.Stop();
+				se.Unload();			//サウンドのアンロード
 				_jingleDic.Remove( id );
 				
 				// リソース解放
