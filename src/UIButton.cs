@@ -71,6 +71,7 @@ namespace JaldaVel
 
 		public void Dispose()
 		{
+			GC.SuppressFinalize(this);
 			if (_parent!=null)
 			{
 				_parent.DeleteSprite(_sprite);
