@@ -180,7 +180,7 @@ namespace JaldaVel
 			IsClear = Alvanix.rLib.rSerializer.DeserializeBool(src);
 			// Version 0 entries have no ranking in the stream and keep the empty RankingData from
 			// the constructor.
-			if (this.Version == 1)
+			if (this.Version >= 1)
 			{
 				this.Ranking.Deserialize(src);
 			}
