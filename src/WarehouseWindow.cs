@@ -214,6 +214,7 @@ namespace JaldaVel
 							_itemListMenu.SetText(f, _owner.Status.GetItem(f).CatalogName);
 							SetDisplayColor(f, false);
 						}
+						ReSetPuralSelect();
 						GameMain.I.SoundManager.LoadAndPlay(JaldaVel.Sound.SeID.se28, false);
 					}
 					// Marking toggles the flag under the cursor; new marks are refused once

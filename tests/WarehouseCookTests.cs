@@ -124,6 +124,21 @@ namespace JaldaVel.Tests
 				MoveFirst(player, WarehouseWindow.Source.Warehouse);
 				Assert.Equal(6, town.StorageItems.Count);
 				Assert.Equal(21, player.Status.ItemNum);
+
+				// A mark does not outlive a sort: row 1 marked, sorted, then row 0 under the cursor is taken in.
+				reset();
+				game.GameData.Scenario.Flags[14] = 1;
+				town.CheckStorageFlag();
+				player.Status.AddItem(ItemFactory.Create(ItemType.Drug, 0));
+				player.Status.AddItem(ItemFactory.Create(ItemType.Scroll, 0));
+				var window = new WarehouseWindow(player) { ItemSource = WarehouseWindow.Source.Player };
+				window.Create();
+				window.Open();
+				foreach (VButton button in new[] { VButton.Down, VButton.Multi, VButton.Up, VButton.Sort, VButton.Decide, VButton.Decide })
+					Press(window, button);
+				window.Dispose();
+				Assert.Equal("Scroll", Kinds(town.StorageItems));
+				Assert.Equal("Drug", Kinds(game.GameData.Player.Items));
 			}
 			finally
 			{
