@@ -144,8 +144,8 @@ namespace JaldaVel
 					FunctionDB.IsLoading){
 						System.Threading.Thread.Yield();
 					}
-					// This is the only place that sets the flag. Nothing in this class clears it
-					// again, not even Unload.
+					// This is the only place that sets the flag. Unload clears it
+					// again.
 					_isReady=true;
 				}
 			);
@@ -160,6 +160,7 @@ namespace JaldaVel
 		/// </summary>
 		public void Unload()
 		{
+			_isReady=false;
 			_resourceDB.UnloadData();
 			HeroDB.UnloadData();
 			EnemyDB.UnloadData();
@@ -190,7 +191,7 @@ namespace JaldaVel.Data
 		/// At the conversion rate of 2, the width maps exactly onto the target: 480 * 2 = 960.
 		/// </summary>
 		public const int PSPScreenWidth=480;
-		public const int PSPScreenHeight=277;
+		public const int PSPScreenHeight=272;
 		public const int PSPImageConvertRate=2;
 
 
