@@ -85,15 +85,15 @@ namespace JaldaVel {
 			// Anchored bottom-right, so this puts the sprite's bottom edge at y = 544.
 			sprite.Matrix.M42 = 544;			//B
 
-			float end = 1380;
-			float dur = 800;
-			float start = 0;
+			float start = 1380;
+			float end = 800;
+			float dur = 0;
 
 			// The current portrait is handed to the outgoing slot first, so the new one can take
 			// the incoming slot without losing the old sprite.
 			MoveOut();
 			_inBustup = sprite;
-			_inEase.Set(start, end, dur);
+			_inEase.Set(dur, start, end);
 			_inEase.Start();
 			_inBustup.Matrix.M41 = _inEase.Current;
 
@@ -104,9 +104,9 @@ namespace JaldaVel {
 			if (_inBustup == null)
 				return true;
 
-			float start = 1380;
-			float dur = 800;
-			float end = 0.6f;
+			float end = 1380;
+			float start = 800;
+			float dur = 0.6f;
 
 			if (_outBustup != null)
 				_outBustup.Dispose();
@@ -114,7 +114,7 @@ namespace JaldaVel {
 			_inBustup = null;
 			
 			_inEase.Stop();
-			_outEase.Set(end, dur, start);
+			_outEase.Set(dur, start, end);
 
 			// Drawn at -72, one step apart from the incoming sprite at -71, so the two never share
 			// a depth.
