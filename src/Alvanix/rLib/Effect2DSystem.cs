@@ -108,7 +108,7 @@ namespace Alvanix.rLib
 
             public EffectData()
             {
-                NowFrame = -2;
+                NowFrame = EFFECT_FRAME_INIT;
                 SoundFlag = true;
                 TPlayerPos = new rVector2i[EFFECT_LIST_MAX];
                 TEnemyPos = new rVector2i[EFFECT_LIST_MAX];
@@ -120,7 +120,7 @@ namespace Alvanix.rLib
             {
                 TPlayerPosNum = 0;
                 TEnemyPosNum = 0;
-                NowFrame = -2;
+                NowFrame = EFFECT_FRAME_INIT;
                 IsVisible = false;
                 effectID = -1;
                 TPlayerPos = new rVector2i[EFFECT_LIST_MAX];
@@ -483,7 +483,7 @@ namespace Alvanix.rLib
             }
 
             destData.LoopNum = LoopNum;
-            destData.NowFrame = -1;
+            destData.NowFrame = EFFECT_FRAME_WAIT;
             destData.IsVisible = true;
 
             return true;
@@ -516,7 +516,7 @@ namespace Alvanix.rLib
                 return;
             }
 
-            if (0 <= data.NowFrame || data.NowFrame <= -3)
+            if (0 <= data.NowFrame || data.NowFrame <= EFFECT_FRAME_PAUSE)
             {
                 data.NowFrame = data.FrameMax;
                 data.LoopNum = 0;
@@ -539,7 +539,7 @@ namespace Alvanix.rLib
                 return;
             }
             // 現在の Frame を 負数 0 値に変換して書き込む
-            data.NowFrame = -(data.NowFrame - (-3));
+            data.NowFrame = -(data.NowFrame - EFFECT_FRAME_PAUSE);
         }
 
         public void Resume(int no)
@@ -551,17 +551,17 @@ namespace Alvanix.rLib
             }
 
             // 一時停止中でない場合は何もしない
-            if (data.NowFrame <= -3)
+            if (data.NowFrame <= EFFECT_FRAME_PAUSE)
             {
                 // 負数 Frame を正数に戻す(変換)
-                data.NowFrame = -(data.NowFrame - (-3));
+                data.NowFrame = -(data.NowFrame - EFFECT_FRAME_PAUSE);
             }
         }
 
         public void PauseGo(int no)
         {
             EffectData data = _data[no];
-            if (data.NowFrame <= -3)
+            if (data.NowFrame <= EFFECT_FRAME_PAUSE)
             {
                 Resume(no);
             }
@@ -574,40 +574,40 @@ namespace Alvanix.rLib
         public void FrameStep(int no, int step)
         {
             EffectData data = _data[no];
-            if ((data.NowFrame == -1) || (data.NowFrame == -2))
+            if ((data.NowFrame == EFFECT_FRAME_WAIT) || (data.NowFrame == EFFECT_FRAME_INIT))
             {
                 // before start or finish
                 return;
             }
 
             int nowFrame = data.NowFrame;
-            if (data.NowFrame <= -3)
+            if (data.NowFrame <= EFFECT_FRAME_PAUSE)
             {
-                nowFrame = -(data.NowFrame - (-3));
+                nowFrame = -(data.NowFrame - EFFECT_FRAME_PAUSE);
             }
 
             // Frame Step
             data.InnerFrameCount += step;
-            if (3 <= data.InnerFrameCount)
+            if (EFFECT_INNER_FRAME_RATE <= data.InnerFrameCount)
             {
                 // Stepへ変換
-                int step2 = data.InnerFrameCount / 3;
+                int step2 = data.InnerFrameCount / EFFECT_INNER_FRAME_RATE;
 
                 // フレーム更新
                 nowFrame += step2;
 
                 // 更新分計算してInnerCountから減らす
-                data.InnerFrameCount -= (step2 * 3);
+                data.InnerFrameCount -= (step2 * EFFECT_INNER_FRAME_RATE);
             }
             else if (data.InnerFrameCount < 0)
             {
                 // Frame Step
-                int step2 = data.InnerFrameCount / 3 - 1;
+                int step2 = data.InnerFrameCount / EFFECT_INNER_FRAME_RATE - 1;
                 // フレーム更新
                 nowFrame += step2;
 
                 // 更新分計算してInnerCountから減らす
-                data.InnerFrameCount -= (step2 * 3);
+                data.InnerFrameCount -= (step2 * EFFECT_INNER_FRAME_RATE);
             }
 
             if (nowFrame < 0)
@@ -618,13 +618,13 @@ namespace Alvanix.rLib
             else if (data.FrameMax < nowFrame)
             {
                 nowFrame = data.FrameMax;
-                data.InnerFrameCount = 3 - 1;  // set 1 frame pass
+                data.InnerFrameCount = EFFECT_INNER_FRAME_RATE - 1;  // set 1 frame pass
             }
 
-            if (data.NowFrame <= -3)
+            if (data.NowFrame <= EFFECT_FRAME_PAUSE)
             {
                 // もとの負数もどす 最後における可能性あるから念のため
-                nowFrame = -(nowFrame - (-3));
+                nowFrame = -(nowFrame - EFFECT_FRAME_PAUSE);
             }
             data.NowFrame = nowFrame;
 
@@ -665,12 +665,12 @@ namespace Alvanix.rLib
                 return false;
             }
 
-            if (data.NowFrame == -2)
+            if (data.NowFrame == EFFECT_FRAME_INIT)
             {
                 return true;
             }
 
-            if (data.NowFrame == -1)
+            if (data.NowFrame == EFFECT_FRAME_WAIT)
             {
                 return false;
             }
@@ -695,7 +695,7 @@ namespace Alvanix.rLib
 
         public int GetFrameNum(int no)
         {
-            return _data[no].FrameMax * 3;
+            return _data[no].FrameMax * EFFECT_INNER_FRAME_RATE;
         }
 
         // 現在のFrame数取得
@@ -707,20 +707,20 @@ namespace Alvanix.rLib
             int frame = data.NowFrame;
 
             // Count値が負数の場合 Frameを元に戻す
-            if (data.NowFrame <= -3)
+            if (data.NowFrame <= EFFECT_FRAME_PAUSE)
             {
-                frame = -(data.NowFrame - (-3));
+                frame = -(data.NowFrame - EFFECT_FRAME_PAUSE);
             }
 
             // Frame数を返す
-            return frame * 3 + data.InnerFrameCount;
+            return frame * EFFECT_INNER_FRAME_RATE + data.InnerFrameCount;
         }
 
         public void SetCurrentFrame(int no, int frame)
         {
             EffectData data = _data[no];
-            data.NowFrame = frame / 3;
-            data.InnerFrameCount = frame % 3;
+            data.NowFrame = frame / EFFECT_INNER_FRAME_RATE;
+            data.InnerFrameCount = frame % EFFECT_INNER_FRAME_RATE;
         }
 
         //一時停止中かのチェック
@@ -728,7 +728,7 @@ namespace Alvanix.rLib
         {
             EffectData data = _data[no];
 
-            return (data.NowFrame <= -3);
+            return (data.NowFrame <= EFFECT_FRAME_PAUSE);
         }
 
         //ループ回数更新
@@ -761,7 +761,7 @@ namespace Alvanix.rLib
                 EffectData p = _data[i];
                 if (p != null)
                 {
-                    if (p.NowFrame != -2 && p.NowFrame != -1)
+                    if (p.NowFrame != EFFECT_FRAME_INIT && p.NowFrame != EFFECT_FRAME_WAIT)
                     {
                         if (p.IsVisible)
                         {
@@ -791,15 +791,15 @@ namespace Alvanix.rLib
                         for (int count = 0; count < add; count++)
                         {
                             d.InnerFrameCount++;
-                            if (3 <= d.InnerFrameCount)
+                            if (EFFECT_INNER_FRAME_RATE <= d.InnerFrameCount)
                             {
                                 // 進行可能なStep数へ変換
-                                int step = d.InnerFrameCount / 3;
+                                int step = d.InnerFrameCount / EFFECT_INNER_FRAME_RATE;
 
                                 // Frame更新
                                 d.NowFrame += step;
                                 // /= 更新できた分Inner Countから差し引き
-                                d.InnerFrameCount -= (step * 3);
+                                d.InnerFrameCount -= (step * EFFECT_INNER_FRAME_RATE);
                             }
 
                             if (d.NowFrame < 0)
@@ -815,7 +815,7 @@ namespace Alvanix.rLib
                                 {
                                     // ループ回数を使い切ったら再再生を行わない
                                     d = _data[i];
-                                    d.NowFrame = -2;
+                                    d.NowFrame = EFFECT_FRAME_INIT;
                                     d.SoundFlag = true;
                                     break;
                                 }
@@ -864,9 +864,9 @@ namespace Alvanix.rLib
                                                 }
 
                                                 // バイブレーションの処理(サブ)
-                                                for (int loopSound = 0; loopSound < _subData[c_id].VibData.Length; loopSound++)
+                                                for (int loopVib = 0; loopVib < _subData[c_id].VibData.Length; loopVib++)
                                                 {
-                                                    DoVibration(_subData[c_id], loopSound);
+                                                    DoVibration(_subData[c_id], loopVib);
                                                 }
 
                                                 _subData[c_id].NowFrame = orgFrame;
@@ -914,14 +914,14 @@ namespace Alvanix.rLib
                     rGraphics.I.Camera = d.camera;
                     if (d.IsVisible)
                     {
-                        if (d.NowFrame != -2 && d.NowFrame != -1)
+                        if (d.NowFrame != EFFECT_FRAME_INIT && d.NowFrame != EFFECT_FRAME_WAIT)
                         {
                             // FrameCount対応で一時保持
                             int frame = d.NowFrame;
-                            if (d.NowFrame <= -3)
+                            if (d.NowFrame <= EFFECT_FRAME_PAUSE)
                             {
                                 // もとの負数もどす 最後における可能性あるから念のため
-                                d.NowFrame = -(d.NowFrame - (-3));
+                                d.NowFrame = -(d.NowFrame - EFFECT_FRAME_PAUSE);
                             }
 
                             Draw(d, wx + d.Position.x, wy + d.Position.y, 0, 0);
@@ -966,8 +966,7 @@ namespace Alvanix.rLib
         public int GetFrameNumFromData(byte[] pData)
         {
             rBytesConverter conv = new rBytesConverter(pData, 0);
-            int frame = (int)(conv.ToUInt16() * 3);
-            return frame;
+            return conv.ToUInt16() * EFFECT_INNER_FRAME_RATE;
         }
 
         private bool LoadRectBin(rDataBuffer buffer)
@@ -1214,7 +1213,7 @@ namespace Alvanix.rLib
             }
 
             pData.LoopNum = 0;
-            pData.NowFrame = -1;
+            pData.NowFrame = EFFECT_FRAME_WAIT;
             pData.InnerFrameCount = 0;
             pData.IsVisible = true;
 
@@ -1358,11 +1357,11 @@ namespace Alvanix.rLib
 
         private int GetTargetMax(EffectData effect, int target)
         {
-            if (target == 1)
+            if (target == EFFECT_TARGET_PLAYER)
             {
                 return effect.TPlayerPosNum;
             }
-            else if (target == 2)
+            else if (target == EFFECT_TARGET_ENEMY)
             {
                 return effect.TEnemyPosNum;
             }
@@ -1371,13 +1370,13 @@ namespace Alvanix.rLib
 
         private void GetTargetPos(EffectData effect, int target, int no, int x, int y, out rVector2i opos, out float oz)
         {
-            if (target == 1)
+            if (target == EFFECT_TARGET_PLAYER)
             {
                 opos = effect.TPlayerPos[no];
                 oz = effect.TPlayerZ[no];
 
             }
-            else if (target == 2)
+            else if (target == EFFECT_TARGET_ENEMY)
             {
                 opos = effect.TEnemyPos[no];
                 oz = effect.TEnemyZ[no];
@@ -1445,7 +1444,7 @@ namespace Alvanix.rLib
             int loop;
             int isStop = 1;
 
-            if (effect.NowFrame == -1)
+            if (effect.NowFrame == EFFECT_FRAME_WAIT)
             {
                 return -1;
             }
