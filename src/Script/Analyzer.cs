@@ -43,11 +43,11 @@ namespace JaldaVel.Script
             int param_num = conv.ToByte();
             script.Params = new int[ param_num ];
             int string_num = conv.ToByte();
-            uint ar_pos1  = conv.ToUInt32();
-            uint ar_pos2  = conv.ToUInt32();
+            uint param_area_pos  = conv.ToUInt32();
+            uint code_area_pos  = conv.ToUInt32();
 
             // パラメータ解析
-            conv.Seek( (int)ar_pos1 );
+            conv.Seek( (int)param_area_pos );
             // Each parameter is read as a signed 16-bit value and widened to int.
             for( int i = 0; i < script.Params.Length; i++ ) {
                 script.Params[ i ] = conv.ToInt16();
@@ -65,7 +65,7 @@ namespace JaldaVel.Script
                 }
             }
 
-            conv.Seek( (int)ar_pos2 );
+            conv.Seek( (int)code_area_pos );
 
             // 命令を解析
             int frame = 0;
@@ -87,7 +87,7 @@ namespace JaldaVel.Script
 
                 // This check runs after the line has been created and stored, so a rejected script
                 // leaves a partly built Sentences array in the caller's object.
-                if( 15 <= param_num )
+                if( Def.ParameterMax <= param_num )
                 {
                     return null;
                 }

@@ -158,10 +158,8 @@ namespace JaldaVel.Script
 
             int check = script.GetParam( line, script.Pos );
             script.Pos++;
-            // param and param_flag read the same slot. The operand is taken as a number or as a
-            // flag index depending on its semantics.
+            // The operand is taken as a number or as a flag index depending on its semantics.
             int param = script.GetParam( line, script.Pos );
-            int param_flag = script.GetParam( line, script.Pos );
             int set = 0;
             if ( line.GetType( script.Pos ) == Semantics.Number )
             {
@@ -170,7 +168,7 @@ namespace JaldaVel.Script
             }
             else if ( line.GetType( script.Pos ) == Semantics.Flag )
             {
-                set = script.GetScenarioFlag( param_flag );
+                set = script.GetScenarioFlag( param );
                 script.Pos++;
             }
             else if ( line.GetType( script.Pos ) == Semantics.Func )
@@ -407,9 +405,9 @@ namespace JaldaVel.Script
             {
                 return -1;
             }
-            Function func   =   (Function)script.GetParam( line, script.Pos );
+            int func   =   script.GetParam( line, script.Pos );
             script.Pos++;
-            return script.Functor.CallFunction( (int)func, script, line );
+            return script.Functor.CallFunction( func, script, line );
         }
 
         /// <summary>
@@ -498,7 +496,7 @@ namespace JaldaVel.Script
                 }
 
                 Semantics attr = line.GetType( 0 );
-                if( (int)attr == (int)Semantics.System )
+                if( attr == Semantics.System )
                 {
                     if( script.GetParam(line, 0) == (int)Command.Label )
                     {
