@@ -42,13 +42,13 @@ namespace JaldaVel.Data
 			// Every table starts with a 4-byte header that is skipped without being checked,
 			// followed by an Int32 record count.
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			SpreadDataCurse[] array = new SpreadDataCurse[comum];
+			int count = converter.ToInt32();
+			SpreadDataCurse[] array = new SpreadDataCurse[count];
 			// The Int16 after the count is the length of every record's Spread array, so all
 			// records in one file carry the same number of entries. It is read once, before the
 			// loop.
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Item = converter.ToUInt8();
 				array[i].Spread = new Detail[num];
@@ -96,10 +96,10 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			SpreadData[] array = new SpreadData[comum];
+			int count = converter.ToInt32();
+			SpreadData[] array = new SpreadData[count];
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Item = converter.ToUInt8();
 				array[i].Spread = new Detail[num];
@@ -134,11 +134,11 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			EncounterData[] array = new EncounterData[comum];
+			int count = converter.ToInt32();
+			EncounterData[] array = new EncounterData[count];
 			// Every encounter row holds num odds bytes, and num is shared across the whole table.
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Enemy = (EnemyID)converter.ToInt32();
 				array[i].Odds = new byte[num];
@@ -178,9 +178,9 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			DungeonEventData[] array = new DungeonEventData[comum];
-			for (int i = 0;i <comum ; i++)
+			int count = converter.ToInt32();
+			DungeonEventData[] array = new DungeonEventData[count];
+			for (int i = 0;i <count ; i++)
 			{
 				// The floor is read as a signed byte, so values at or above 0x80 become negative.
 				array[i].Floor = converter.ToInt8();
@@ -230,9 +230,9 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			Trophy[] array = new Trophy[comum];
-			for (int i = 0;i <comum ; i++)
+			int count = converter.ToInt32();
+			Trophy[] array = new Trophy[count];
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Name = (TextC)converter.ToInt32();
 				array[i].Type = (RecordType)converter.ToInt32();
@@ -408,11 +408,11 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			Enemy[] array = new Enemy[comum];
+			int count = converter.ToInt32();
+			Enemy[] array = new Enemy[count];
 			// Every enemy's drop list has num entries, read once from the header.
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Id = converter.ToInt16();
 				array[i].Name = (TextD)converter.ToInt32();
@@ -513,11 +513,11 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			SkillData[] array = new SkillData[comum];
+			int count = converter.ToInt32();
+			SkillData[] array = new SkillData[count];
 			// Every skill has num function slots, taken from the file header.
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Name = (TextD)converter.ToInt32();
 				array[i].Combination = (Combination)converter.ToInt32();
@@ -553,9 +553,9 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			FunctionData[] array = new FunctionData[comum];
-			for (int i = 0;i <comum ; i++)
+			int count = converter.ToInt32();
+			FunctionData[] array = new FunctionData[count];
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Message = (TextD)converter.ToInt32();
 			}
@@ -653,11 +653,11 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			Weapon[] array = new Weapon[comum];
+			int count = converter.ToInt32();
+			Weapon[] array = new Weapon[count];
 			// The header's Int16 gives the number of function slots in every weapon.
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Id = converter.ToInt16();
 				array[i].Name = (TextC)converter.ToInt32();
@@ -767,10 +767,10 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			Shield[] array = new Shield[comum];
+			int count = converter.ToInt32();
+			Shield[] array = new Shield[count];
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Id = converter.ToInt16();
 				array[i].Name = (TextC)converter.ToInt32();
@@ -859,10 +859,10 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			Ring[] array = new Ring[comum];
+			int count = converter.ToInt32();
+			Ring[] array = new Ring[count];
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Id = converter.ToInt16();
 				array[i].Name = (TextC)converter.ToInt32();
@@ -967,10 +967,10 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			Wand[] array = new Wand[comum];
+			int count = converter.ToInt32();
+			Wand[] array = new Wand[count];
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Id = converter.ToInt16();
 				array[i].Name = (TextC)converter.ToInt32();
@@ -1083,10 +1083,10 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			Scroll[] array = new Scroll[comum];
+			int count = converter.ToInt32();
+			Scroll[] array = new Scroll[count];
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Id = converter.ToInt16();
 				array[i].Name = (TextC)converter.ToInt32();
@@ -1194,10 +1194,10 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			Drug[] array = new Drug[comum];
+			int count = converter.ToInt32();
+			Drug[] array = new Drug[count];
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Id = converter.ToInt16();
 				array[i].Name = (TextC)converter.ToInt32();
@@ -1271,9 +1271,9 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			FoodStuff[] array = new FoodStuff[comum];
-			for (int i = 0;i <comum ; i++)
+			int count = converter.ToInt32();
+			FoodStuff[] array = new FoodStuff[count];
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Id = converter.ToInt16();
 				array[i].Name = (TextC)converter.ToInt32();
@@ -1462,11 +1462,11 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			MapData[] array = new MapData[comum];
+			int count = converter.ToInt32();
+			MapData[] array = new MapData[count];
 			// Each map lists num file bytes, the same count for every map.
 			int num = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].ShadowAlpha = converter.ToUInt8();
 				array[i].MapFiles = new byte[num];
@@ -1580,9 +1580,9 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			MapEventData[] array = new MapEventData[comum];
-			for (int i = 0;i <comum ; i++)
+			int count = converter.ToInt32();
+			MapEventData[] array = new MapEventData[count];
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Script = (ResourceID)converter.ToInt32();
 			}
@@ -1623,9 +1623,9 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			HeroLevel[] array = new HeroLevel[comum];
-			for (int i = 0;i <comum ; i++)
+			int count = converter.ToInt32();
+			HeroLevel[] array = new HeroLevel[count];
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Hp = converter.ToInt16();
 				array[i].Power = converter.ToInt16();
@@ -1675,13 +1675,13 @@ namespace JaldaVel.Data
 		{
 			rBytesConverter converter = new rBytesConverter(data);
 			converter.Seek(4);
-			int comum = converter.ToInt32();
-			ConditionData[] array = new ConditionData[comum];
+			int count = converter.ToInt32();
+			ConditionData[] array = new ConditionData[count];
 			// Two counts are read from the header: num is the length of each Recovery array and
 			// num2 is the length of each Param array.
 			int num = converter.ToInt16();
 			int num2 = converter.ToInt16();
-			for (int i = 0;i <comum ; i++)
+			for (int i = 0;i <count ; i++)
 			{
 				array[i].Name = (TextD)converter.ToInt32();
 				array[i].Recovery = new sbyte[num];
