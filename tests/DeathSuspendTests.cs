@@ -139,7 +139,7 @@ namespace JaldaVel.Tests
 			player.Gold = 120;
 			player.Exp = 40;
 			player.MaxHP = player.HP = 55;
-			int savings = game.GameData.Town.Savings, flag = game.GameData.Scenario.Flags[48];
+			int savings = game.GameData.Town.Savings, flag = game.GameData.Scenario.Flags[(int)ScenarioFlagID.GameSavings];
 			player.DeathReset(true);
 			Assert.Equal(3, player.Items.Count);
 			player.Gold = 30;
@@ -148,7 +148,7 @@ namespace JaldaVel.Tests
 			Assert.Equal((0, 0, game.Database.HeroDB.GetData(0).Hp), (player.Gold, player.Exp, player.HP));
 			Assert.Equal(savings + 150, game.GameData.Town.Savings);
 			game.GameData.Town.Savings = savings;
-			game.GameData.Scenario.Flags[48] = flag;
+			game.GameData.Scenario.Flags[(int)ScenarioFlagID.GameSavings] = flag;
 		}
 	}
 }

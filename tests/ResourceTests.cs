@@ -132,7 +132,7 @@ namespace JaldaVel.Tests
 			if (name.StartsWith("Effect/"))
 			{
 				EffectData effect = game.EffectManager.Create();
-				effect.Load((Data.EffectID)(id - 587));
+				effect.Load((Data.EffectID)(id - (int)Data.ResourceID.e001_skill_dat));
 				Assert.True(game.EffectManager.GetFrameNum(id) > 0, name);
 				effect.Dispose();
 				return "effect";

@@ -46,7 +46,8 @@ namespace JaldaVel.Tests
 		public void ScriptLinesFinishAndAGotoInAFrameJumps()
 		{
 			GameMain game = InProcessGame.Start();
-			const int Sys = 1, Fn = 2, Chk = 3, Con = 4, Flg = 5, Num = 7;
+			const int Sys = (int)Semantics.System, Fn = (int)Semantics.Func, Chk = (int)Semantics.Check, Con = (int)Semantics.Constant,
+				Flg = (int)Semantics.Flag, Num = (int)Semantics.Number;
 			var lines = new List<int[]> {
 				new[] { -1, Fn, (int)Function.csl }, new[] { -1, Fn, (int)Function.rur },
 				new[] { -1, Fn, (int)Function.scp, Con, (int)Constant.WarehouseItemAdd },
