@@ -239,7 +239,7 @@ namespace JaldaVel
                             else
                             {
                                 var recipe = ((SpecialRecipeData)_recipeList.SelectItem);
-                                GameMain.I.GameData.User.Jewel -= ((SpecialRecipeData)recipe).Jewel;
+                                GameMain.I.GameData.User.Jewel -= recipe.Jewel;
                                 GameMain.I.UIPannel.Jewel = GameMain.I.GameData.User.Jewel;
                                 _resultwindow = new CookResultMenu(recipe, Owner);
                             }

@@ -176,13 +176,13 @@ namespace JaldaVel
 				_recipeFoodID[i] = (int)recipe.Ingredient[i];
 				if (isMaster)
 				{
-					_setFoodID[i] = (int)_recipeFoodID[i];
+					_setFoodID[i] = _recipeFoodID[i];
 				}
 				else
 				{
 					if (recipe.Hint[i] == true)
 					{
-						_setFoodID[i] = (int)_recipeFoodID[i];
+						_setFoodID[i] = _recipeFoodID[i];
 					}
 					else
 					{
@@ -192,7 +192,7 @@ namespace JaldaVel
 						}
 						else
 						{
-							_setFoodID[i] = (int)_recipeFoodID[i];
+							_setFoodID[i] = _recipeFoodID[i];
 						}
 					}
 				}

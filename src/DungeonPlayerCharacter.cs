@@ -681,7 +681,7 @@ namespace JaldaVel
                                 ItemArrow item = _status.Arrow.Clone() as ItemArrow;
                                 if (item != null)
                                 {
-                                    (item as ItemArrow).Quantity = (byte)1;
+                                    item.Quantity = 1;
                                     ItemObject dropItem = new ItemObject(item, Map);
                                     if (dropItem.SetPosition(this, pos2))
                                         MapObjectManager.Add(dropItem);

@@ -178,10 +178,10 @@ namespace JaldaVel
 
                 _isVisible = value;
                 if(value) {
-                    GameMain.I.RootLayer.Regist((rIRenderer)this, LayerID.Menu, "MenuWindow");
+                    GameMain.I.RootLayer.Regist(this, LayerID.Menu, "MenuWindow");
                 }
                 else {
-                    GameMain.I.RootLayer.Remove((rIRenderer)this);
+                    GameMain.I.RootLayer.Remove(this);
                 }
             }
             get { return _isVisible; }

@@ -874,7 +874,7 @@ namespace JaldaVel
 				{
 					GameMain.I.GameData.User.Jewel-=_price;
 					// A clone is handed over so the catalog entry stays and can be bought again.
-					IItem newItem=(_item as ICloneable).Clone() as IItem;
+					IItem newItem=_item.Clone() as IItem;
 					client.Status.AddItem(newItem);
 					client.IdentifyItemName(newItem);
 					// Returns false so the row stays in the exchange after a purchase.

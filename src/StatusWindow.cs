@@ -84,7 +84,7 @@ namespace JaldaVel
 			texts[2] = GameMain.I.TextManager.GetText(
 				textids[2], 
 				_owner.Status.Sword != null ? 
-				((Data.Weapon)(_owner.Status.Sword.ItemData)).Power + _owner.Status.SwordPlus : 0);
+				_owner.Status.Sword.ItemData.Power + _owner.Status.SwordPlus : 0);
 			// 4行目
 			texts[3] = GameMain.I.TextManager.GetText(textids[3], _owner.Status.StrengthSum, _owner.Status.MaxStrengthSum);
 

@@ -283,7 +283,7 @@ namespace JaldaVel
 							_addonMenu.Create();
 							_addonMenu.Open();
 							GameMain.I.ActorManager.Regist( _addonMenu, 1 );
-							GameMain.I.RootLayer.Regist( _addonMenu as rLib.rIRenderer, 5, "Addon" );
+							GameMain.I.RootLayer.Regist( _addonMenu, 5, "Addon" );
 							_state = State.PurchaseJewel;
 						}
 					}else
@@ -308,7 +308,7 @@ namespace JaldaVel
 				if( _addonMenu.IsOpen == false )
 				{
 					GameMain.I.ActorManager.Remove( _addonMenu );
-					GameMain.I.RootLayer.Remove( _addonMenu as rLib.rIRenderer );
+					GameMain.I.RootLayer.Remove( _addonMenu );
 					_addonMenu.Dispose();
 					_addonMenu = null;
 					AskRestart();
