@@ -218,15 +218,15 @@ namespace JaldaVel
             if (flag)
             {
                 _sprites.Sort((c1, c2) => (int)c1.type - (int)c2.type);
-                float y = 170.0f;
+                float x = 170.0f;
                 foreach (var s in _sprites)
                 {
                     if (s.sprite != null)
                     {
-                        s.sprite.Matrix.M41 = y;
+                        s.sprite.Matrix.M41 = x;
                         s.sprite.Matrix.M42 = 80;
                         s.sprite.IsUpdate = true;
-                        y += 40;
+                        x += 40;
                     }
                 }
             }

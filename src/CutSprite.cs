@@ -151,10 +151,10 @@ namespace JaldaVel
 		{
 			// Alpha blending is a global setting. It is saved and restored so this sheet's setting
 			// does not carry over to later draws.
-			bool draw = rGraphics.I.AlphaBlend;
+			bool alphaBlend = rGraphics.I.AlphaBlend;
 			rGraphics.I.AlphaBlend = this.AlphaBlend;
 			this._rootSprite.Render();
-			rGraphics.I.AlphaBlend = draw;
+			rGraphics.I.AlphaBlend = alphaBlend;
 		}
 	}
 

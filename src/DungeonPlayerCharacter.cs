@@ -261,7 +261,7 @@ namespace JaldaVel
             }
             else
             {// まっとぅん
-                bool chest = false;
+                bool isMenuShot = false;
                 ItemArrow arrow = null;
                 Controller.TurnUpdate();
                 // Blocks until the input source yields a command. During replay or backup loading
@@ -415,7 +415,7 @@ namespace JaldaVel
                                                     // can be re-equipped after the shot. Injecting the
                                                     // Shoot trigger makes Controller.Attack on this same
                                                     // loop pass fire the menu-chosen arrows.
-                                                    chest = true;
+                                                    isMenuShot = true;
                                                     arrow = _status.Arrow;
                                                     item.Equip(this, true);
 
@@ -698,11 +698,11 @@ namespace JaldaVel
                                 LoseItem(_status.Arrow);
                                 _status.Arrow = null;
                             }
-                            // chest is set only by the Shoot menu action, which temporarily
+                            // isMenuShot is set only by the Shoot menu action, which temporarily
                             // equipped a different arrow stack. Here the previously equipped stack
                             // (arrow) is restored. If there was none, the temporary stack is
                             // unequipped.
-                            if (chest)
+                            if (isMenuShot)
                             {// 無尽蔵
                                 if (arrow != null)
                                     arrow.Equip(this, true);
@@ -721,7 +721,7 @@ namespace JaldaVel
                         //平手ターゲットの時は何も記録しなくて良い。
                         if (atype == AttackType.Sword)
                             DungeonManager.I.Record(DungeonData.ActionType.Attack, (int)Dir, 0);
-                        else if (!chest) DungeonManager.I.Record(DungeonData.ActionType.Shoot, (int)Dir, 0); // a menu shot is already recorded as ShootMenu
+                        else if (!isMenuShot) DungeonManager.I.Record(DungeonData.ActionType.Shoot, (int)Dir, 0); // a menu shot is already recorded as ShootMenu
                         yield break;
                     }
                     else if (Controller.Talk(ref target))
@@ -865,18 +865,18 @@ namespace JaldaVel
         /// Clearing the slot before Equip makes the equip run as a fresh equip. This re-applies the
         /// item's effects after a floor reset.
         /// </summary>
-        private void ReEquip(IItem pos, bool onceOff)
+        private void ReEquip(IItem item, bool onceOff)
         {
-            if (pos == null) return;
+            if (item == null) return;
             if (onceOff)
-                pos.UseEffect(this, -1);
+                item.UseEffect(this, -1);
 
-            switch (pos.Type)
+            switch (item.Type)
             {
-                case ItemType.Sword: _status.Sword = null; pos.Equip(this, true); break;
-                case ItemType.Shield: _status.Shield = null; pos.Equip(this, true); break;
-                case ItemType.Arrow: _status.Arrow = null; pos.Equip(this, true); break;
-                case ItemType.Ring: _status.Ring = null; pos.Equip(this, true); break;
+                case ItemType.Sword: _status.Sword = null; item.Equip(this, true); break;
+                case ItemType.Shield: _status.Shield = null; item.Equip(this, true); break;
+                case ItemType.Arrow: _status.Arrow = null; item.Equip(this, true); break;
+                case ItemType.Ring: _status.Ring = null; item.Equip(this, true); break;
             }
         }
 
@@ -985,30 +985,30 @@ namespace JaldaVel
         #region Attacker
         public override int GetAttackDamage(CharacterBase target, IItem weapon)
         {
-            int item = 0;
+            int weaponPower = 0;
             bool isSwordAttack = true;
             if (weapon != null)
             {
                 if (weapon is ItemSword)
                 {
                     Weapon sword = (weapon as ItemSword).ItemData;
-                    item = sword.Power + (weapon as ItemSword).Performance;
+                    weaponPower = sword.Power + (weapon as ItemSword).Performance;
                 }
                 else if (weapon is ItemArrow)
                 {
                     // 弓攻撃だった…
                     isSwordAttack = false;
                     ItemArrow arrow = (weapon as ItemArrow);
-                    item = arrow.ItemData.Power;
+                    weaponPower = arrow.ItemData.Power;
                 }
             }
             int damage = 0;
             if (target != null)
             {
                 if (isSwordAttack)
-                    damage = DungeonExpression.PlayerAttack(Status.AttackPt, item, Status.StrengthSum, target.Status.DefensePt);
+                    damage = DungeonExpression.PlayerAttack(Status.AttackPt, weaponPower, Status.StrengthSum, target.Status.DefensePt);
                 else
-                    damage = DungeonExpression.PlayerBowAttack(Status.AttackPt, item, Status.StrengthSum, target.Status.DefensePt);
+                    damage = DungeonExpression.PlayerBowAttack(Status.AttackPt, weaponPower, Status.StrengthSum, target.Status.DefensePt);
             }
             return damage;
         }

@@ -455,14 +455,14 @@ namespace JaldaVel
 						if (isNewRoom)
 						{
 							// 部屋の出口の中から、現在の座標以外を見つけて覚える。
-							var itr = gates.FindAll(g=>(g != _pos));
-							if (0 < itr.Count)
+							var exits = gates.FindAll(g=>(g != _pos));
+							if (0 < exits.Count)
 							{
 								// Random.Next(0, count - 1) is taken as an inclusive range, the
 								// same way Next(0, 99) is compared against percent odds elsewhere
 								// in this class.
-								int index = GameMain.I.Random.Next(0, itr.Count - 1);
-								_targetPos = itr[index];
+								int index = GameMain.I.Random.Next(0, exits.Count - 1);
+								_targetPos = exits[index];
 							}
 						}
 						else
@@ -833,8 +833,8 @@ namespace JaldaVel
 						// Picks one of the icon cuts 0..21 as the disguise. While
 						// disguised, the enemy stays fixed and cannot be targeted until its first
 						// attack.
-						int overlap = GameMain.I.Random.Next(0, 21);
-						Mimic((IconSymbolCut)overlap);
+						int cut = GameMain.I.Random.Next(0, 21);
+						Mimic((IconSymbolCut)cut);
 						Status.IsFixed = true;
 						Status.IsNoTargeting = true;
 						break;

@@ -162,15 +162,15 @@ namespace JaldaVel
 			Map.Dispose();
 			_dungeonRenderer.Dispose();
 
-			int todo_ = 2;
+			int index;
 			// Picks the first floor-data entry whose FloorMax is above no, so entries must be
 			// sorted by ascending FloorMax.
-			for (todo_ = 0; todo_ < _dbset.Floor.Length; todo_++) {
-				if (no < _dbset.Floor.GetData(todo_).FloorMax) break;
+			for (index = 0; index < _dbset.Floor.Length; index++) {
+				if (no < _dbset.Floor.GetData(index).FloorMax) break;
 			}
-			Data.FloorData floorData = _dbset.Floor.GetData(todo_);
-			JaldaVel.Data.FloorData todoFloorData = _floorData = floorData;
-			_floorIndex = todo_;
+			Data.FloorData floorData = _dbset.Floor.GetData(index);
+			_floorData = floorData;
+			_floorIndex = index;
 
 			GameMain.I.SoundManager.LoadAndPlay(floorData.Bgm, true);
 			// The new mapchip texture is acquired before the old one is freed, so a texture id
@@ -183,7 +183,7 @@ namespace JaldaVel
 			}
 
 			MapManager.Initialize(CharaManager, Map, MapObjectManager);
-			CharaManager.Initialize(no, todoFloorData.EnemyAddTurn);
+			CharaManager.Initialize(no, floorData.EnemyAddTurn);
 			FloorItemFactory.I.FloorRank = _floorIndex;
 
 			_floorNumber = no;
@@ -205,17 +205,17 @@ namespace JaldaVel
 				MapObjectManager.Add(FloorItemFactory.I.CreateRandomObject());
 			}
             // 出現パターンの決定
-            todo_ = 0;
+            index = 0;
             // Uses the first trap-count entry whose Floor is at or above no. When no entry
             // matches, it falls back to entry 0.
             for (int i = 0; i < Data.FloorTrapData.sNumberAtFloorList.Length; i++) {
                 if (no <= Data.FloorTrapData.sNumberAtFloorList[i].Floor) {
-                    todo_ = i;
+                    index = i;
                     break;
                 }
             }
 
-            int trapNum = GameMain.I.Random.Next(Data.FloorTrapData.sNumberAtFloorList[todo_].Min, Data.FloorTrapData.sNumberAtFloorList[todo_].Max);
+            int trapNum = GameMain.I.Random.Next(Data.FloorTrapData.sNumberAtFloorList[index].Min, Data.FloorTrapData.sNumberAtFloorList[index].Max);
 			for (int i = 0; i < trapNum; i++) {
 				MapObjectManager.Add(TrapObjectFactory.I.CreateRandom());
 			}

@@ -183,16 +183,16 @@ namespace JaldaVel
 					line.State = Sentence.EState.Wait;
 					line.WaitFunc = (sc, ln) =>
 					{
-						bool isEnd = easeX.Add(sc.DeltaTime);
+						bool isMoving = easeX.Add(sc.DeltaTime);
 						// Add is true while an axis still moves, so the wait lasts until both
 						// have finished.
-						isEnd |= easeY.Add(sc.DeltaTime);
+						isMoving |= easeY.Add(sc.DeltaTime);
 
 						Camera.SetOrthographic(easeX.Current, easeX.Current + Camera.OrthoRect.width,
 							easeY.Current + Camera.OrthoRect.height, easeY.Current,
 							Camera.Near, Camera.Far);
 
-						return isEnd;
+						return isMoving;
 					};
 					break;
 

@@ -443,11 +443,11 @@ namespace JaldaVel
 			}
 			rGraphics.I.Camera = GameMain.I.UICamera;
 			
-			int a = 7;
+			int inset = 7;
 			rGraphics.I.PushRenderState();
 			// The scissor is inset 7 px on each side, so the text is cut off inside the frame
 			// border rather than at its outer edge.
-			rGraphics.I.SetScissor( rGraphics.I.Camera, (int)LBPos.X+a, (int)(LBPos.Y - _size.Y+a), (int)_size.X-a*2, (int)_size.Y-a*2 );
+			rGraphics.I.SetScissor( rGraphics.I.Camera, (int)LBPos.X+inset, (int)(LBPos.Y - _size.Y+inset), (int)_size.X-inset*2, (int)_size.Y-inset*2 );
 			rGraphics.I.AlphaBlend = true;
 			
 			_nameSprite.Render();

@@ -139,10 +139,10 @@ namespace JaldaVel
 			// ever held.
 			rSoundManager.I.Unload( _bgm );
 			_bgmFade.Stop();
-			rBgmSound se = new rBgmSound();
-			se.Loop = loop;
-			rSoundManager.I.LoadAndPlay( se, file, false );
-			_bgm = se;
+			rBgmSound bgm = new rBgmSound();
+			bgm.Loop = loop;
+			rSoundManager.I.LoadAndPlay( bgm, file, false );
+			_bgm = bgm;
 		}
 		public void LoadAndPlay( Sound.SeID id, bool loop )
 		{

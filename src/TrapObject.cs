@@ -93,7 +93,7 @@ namespace JaldaVel
                 if (GameMain.I.Random.Next(0, 99) < _data.Probability)
                 {
                     IFunction baseF = new FunctionForCharacter(chara, this, chara);
-                    bool every = false;
+                    bool anyValid = false;
                     foreach (TrapData.Function f in _data.Func)
                     {
                         Data.IFunction func = f;
@@ -145,11 +145,11 @@ namespace JaldaVel
                         attack.Execute(baseF);
 
                         // The script runs when at least one function's attack stayed valid.
-                        every |= attack.IsValid;
+                        anyValid |= attack.IsValid;
                     }
 
 
-                    if(every)
+                    if(anyValid)
                     {
                         // No script is started while a backup is being loaded.
                         if(!DungeonManager.I.IsLoadingBackup)

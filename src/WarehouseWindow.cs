@@ -236,7 +236,7 @@ namespace JaldaVel
 					_operateMenu.Update(dlt);
 					if(_operateMenu.IsSelected) {
 						bool	operate		= false;
-						bool	justOne 	= false;
+						bool	listEmptied 	= false;
 						switch(_operateMenu.SelectedAction) {
 							case ItemWarehouseOperateMenuWindow.Action.Discard:	//捨てる
 								if(this.ItemSource == Source.Warehouse) {
@@ -263,7 +263,7 @@ namespace JaldaVel
 									
 									//空になったので終了
 									if(GameMain.I.GameData.Town.StorageItems.Count <= 0) {
-										justOne = true;
+										listEmptied = true;
 									}
 								}
 								else {
@@ -288,7 +288,7 @@ namespace JaldaVel
 									
 									//もたなくしたので終了
 									if(_owner.Status.ItemNum <= 0) {
-										justOne = true;
+										listEmptied = true;
 									}
 								}
 								ReSetPuralSelect();
@@ -358,7 +358,7 @@ namespace JaldaVel
 								
 								//もたなくしたので終了
 								if(GameMain.I.GameData.Town.StorageItems.Count <= 0) {
-									justOne = true;
+									listEmptied = true;
 								}
 								
 								break;
@@ -399,7 +399,7 @@ namespace JaldaVel
 								
 								//もたなくしたので終了
 								if(_owner.Status.ItemNum <= 0) {
-									justOne = true;
+									listEmptied = true;
 								}
 								
 								break;
@@ -414,7 +414,7 @@ namespace JaldaVel
 							// When the source list became empty the window closes instead of
 							// reopening an empty list; UpDateNum is only raised when the list
 							// stays open.
-							if(!justOne) {
+							if(!listEmptied) {
 								_itemListMenu.Open(-1);
 								_itemListMenu.IsFocus 	= true;	
 								UpDateNum = true;
