@@ -162,7 +162,7 @@ namespace JaldaVel
 
 							// Resource 13 of the "Common" tag is released again in PrepareItemShop
 							// once the shop lists are built.
-							rResourceFile file = _resTag.Get<rResourceFile>(13, "Common");
+							rResourceFile file = _resTag.Get<rResourceFile>((int)ResourceID.JewelShop_tbl, "Common");
 							_jewelShopDB.LoadData(file);
 
 						}
@@ -216,7 +216,7 @@ namespace JaldaVel
 
 						// The data was copied into the shop menu above, so the file and the DB can
 						// be unloaded before the shop opens.
-						_resTag.Free<rResourceFile>(13, "Common");
+						_resTag.Free<rResourceFile>((int)ResourceID.JewelShop_tbl, "Common");
 						_jewelShopDB.UnloadData();
 
 						_window.Close();

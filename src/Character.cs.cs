@@ -326,7 +326,7 @@ namespace JaldaVel
             Bae = chara.Visual;
             // Every renderer takes its own shadow sprite from the shared icon sprites, and Dispose
             // hands it back. The shadow is drawn at twice its size and 60% opacity.
-            _shadow = GameMain.I.IconSymbolSprite.GetSprite(102, rAnchor.At.CENTER, false);
+            _shadow = GameMain.I.IconSymbolSprite.GetSprite((int)Data.IconSymbolCut.Shadow, rAnchor.At.CENTER, false);
             _shadow.Matrix.M11 = _shadow.Matrix.M22 = 2f;
             _shadow.SetColor(new rVector4(1f, 1f, 1f, 0.6f));
             this.IsVisible = true;

@@ -76,7 +76,7 @@ namespace JaldaVel
 
         public bool Create()
         {
-            _bgTexture = _resTag.Get<rTexture>(265, "Common");
+            _bgTexture = _resTag.Get<rTexture>((int)ResourceID.Image_Cook, "Common");
             _bgSprite = new rSprite(true);
             _bgSprite.SetRectVertex(rAnchor.At.Center, true);
             _bgSprite.SetColor(new rVector4(1, 1, 1, 1));

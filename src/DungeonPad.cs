@@ -254,9 +254,9 @@ namespace JaldaVel
 					if (db == null)
 					{
 						db = new rDatabase<JewelShopData>(JewelShopData.CreateDB);
-		                var r = rResourceManager.I.Get<rResourceFile>(13, "Common", "Dungeon");
+		                var r = rResourceManager.I.Get<rResourceFile>((int)ResourceID.JewelShop_tbl, "Common", "Dungeon");
 		                db.LoadDataSync(r);
-		                rResourceManager.I.Free<rResourceFile>(13, "Common", "Dungeon");
+		                rResourceManager.I.Free<rResourceFile>((int)ResourceID.JewelShop_tbl, "Common", "Dungeon");
 					}
 					// Array.Find returns null when no entry matches, so the next line needs every
 					// recorded purchase to exist in the table.

@@ -118,7 +118,7 @@ namespace JaldaVel
                 _battleDamageData = _resTag.Get<BaeData>((int)_battleAnimeData.DamageAnime, "Common");
                 // The death animation uses a fixed resource ID rather than a value from
                 // _battleAnimeData.
-                _battleDeadData = _resTag.Get<BaeData>(425, "Common");
+                _battleDeadData = _resTag.Get<BaeData>((int)ResourceID.dead_bab, "Common");
             }
         }
 

@@ -118,7 +118,7 @@ namespace JaldaVel
     public class LogueEffectResourceLoader : IEffectResourceLoader, IDisposable
     {
         /// <summary>
-        /// Not read anywhere in this class; loading goes through the numbered resources below.
+        /// The first effect's resource; the effect id is an offset from it.
         /// </summary>
         const ResourceID EffectResourceID = ResourceID.e001_skill_dat;
 
@@ -133,7 +133,7 @@ namespace JaldaVel
         {
             // The effect id is an offset from resource 587 in "Common", so id 3 reads resource
             // 590. Load and Unload must use the same base.
-            var resfile = _resTag.Get<rResourceFile>(587 + id, "Common");
+            var resfile = _resTag.Get<rResourceFile>((int)EffectResourceID + id, "Common");
 
             // Blocks until the whole file is read, so the returned buffer is complete.
             resfile.ReadAllWait();
@@ -143,7 +143,7 @@ namespace JaldaVel
 
         public void Unload(int id)
         {
-            _resTag.Free<rResourceFile>(587 + id, "Common");
+            _resTag.Free<rResourceFile>((int)EffectResourceID + id, "Common");
         }
     }
 
@@ -259,11 +259,11 @@ namespace JaldaVel
 
             rTexture[] effTexList = new rTexture[]
             {
-                _resTag.Get<rTexture>(878, "Common"),
-                _resTag.Get<rTexture>(879, "Common"),
+                _resTag.Get<rTexture>((int)ResourceID.EffectTex1, "Common"),
+                _resTag.Get<rTexture>((int)ResourceID.EffectTex2, "Common"),
             };
 
-            var resfile = _resTag.Get<rResourceFile>(877, "Common");
+            var resfile = _resTag.Get<rResourceFile>((int)ResourceID.EffectCut, "Common");
             resfile.ReadAllWait();
 
             // The texture list and the system buffer must be ready before SystemInit, which is why
@@ -277,7 +277,7 @@ namespace JaldaVel
 
             // Both resources are freed straight after SystemInit, so nothing after this point may
             // read resfile.Buffer.
-            _resTag.Free< rResourceFile >(877, "Common");
+            _resTag.Free< rResourceFile >((int)ResourceID.EffectCut, "Common");
             _resTag.Free<rBindFile>("EffectSystem.res");
 
 

@@ -388,9 +388,9 @@ namespace JaldaVel
 			// Resource 34 is the icon cut data and 35 its texture. The data is read to the end
 			// before either sprite uses its buffer, and it is freed only after the font has copied
 			// it.
-			rResourceFile texData = rResourceManager.I.Get<rResourceFile>(34, "Common", "Common");
+			rResourceFile texData = rResourceManager.I.Get<rResourceFile>((int)ResourceID.IconSymbol_cut, "Common", "Common");
 			texData.ReadAllWait();
-			rTexture tex = rResourceManager.I.Get<rTexture>(35, "Common", "Common");
+			rTexture tex = rResourceManager.I.Get<rTexture>((int)ResourceID.IconSymbol_tex, "Common", "Common");
 			tex.SetFilter(rTextureFilterMode.Linear, rTextureFilterMode.Linear, rTextureFilterMode.Linear);
 			IconSymbolSprite.Initialize(tex, texData.Buffer, false);
 			IconSymbolSprite.Sprite.Camera = DefaultCamera;
@@ -398,7 +398,7 @@ namespace JaldaVel
 			RootLayer.Regist(IconSymbolSprite, 5, "IconSprite");
 
 			DefaultFont.CreateIconSprite(tex, texData.Buffer);
-			rResourceManager.I.Free<rResourceFile>(34, "Common", "Common");
+			rResourceManager.I.Free<rResourceFile>((int)ResourceID.IconSymbol_cut, "Common", "Common");
 
 			RootLayer.Regist(DefaultFont, 10, "Font");
 			// Maps each UI icon character to its icon so text drawn in the font can show icons

@@ -580,7 +580,7 @@ namespace JaldaVel
 			const int	TBLUNIT = TBLH*TBLW;
 			const int	VERTEXSTRIDE = TBLUNIT;
 			
-			int		cutspnum = 19;
+			int		cutspnum = (int)CommonUICut.WindowUL;
 			iCutSpriteData	w0 = cutsprite.GetData( cutspnum++ );
 			iCutSpriteData	w1 = cutsprite.GetData( cutspnum++ );
 			iCutSpriteData	w2 = cutsprite.GetData( cutspnum++ );
@@ -729,7 +729,7 @@ namespace JaldaVel
 		/// </summary>
 		private void CreateNameWindowSprite( CutSprite cutsprite, rSprite sprite, rVector2 size )
 		{
-			int		cutspnum = 43;
+			int		cutspnum = (int)CommonUICut.NameWindowL;
 			iCutSpriteData	w0 = cutsprite.GetData( cutspnum++ );
 			iCutSpriteData	w1 = cutsprite.GetData( cutspnum++ );
 			iCutSpriteData	w2 = cutsprite.GetData( cutspnum++ );

@@ -69,7 +69,7 @@ namespace JaldaVel
 
 		public bool Create()
 		{
-			iCutSpriteData cursor = GameMain.I.UISprite.GetData(14);
+			iCutSpriteData cursor = GameMain.I.UISprite.GetData((int)CommonUICut.LeftPage);
 
 			_window = new SimpleTextMenu();
 			_window.Initialize(1, -1, MENU_RECT, rAnchor.At.CenterMiddle,

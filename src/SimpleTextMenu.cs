@@ -63,9 +63,9 @@ namespace JaldaVel {
 				if (_cursor != null) {
 					iCutSpriteData data;
 					if (value)
-						data = GameMain.I.UISprite.GetData(12);
+						data = GameMain.I.UISprite.GetData((int)CommonUICut.Finger);
 					else
-						data = GameMain.I.UISprite.GetData(13);
+						data = GameMain.I.UISprite.GetData((int)CommonUICut.FingerDark);
 					_cursor.SetTextureRect(_cursor.Texture,
 							data.Left, data.Width,
 							data.Top, data.Height, false);
@@ -257,7 +257,7 @@ namespace JaldaVel {
 				var title = _pageList.Rect;
 				rRect lastFont = new rRect();
 				_pageList.GetItemRect(_fonts.Length - 1, ref lastFont);
-				var data = GameMain.I.UISprite.GetData(15);
+				var data = GameMain.I.UISprite.GetData((int)CommonUICut.RightPage);
 				// Built with the page count twice so the label is measured at its widest width
 				// before it is placed.
 				string text = string.Format("{0,2}/{1,2}", _pageList.PageNum, _pageList.PageNum);
@@ -271,9 +271,9 @@ namespace JaldaVel {
 				_pageText.Matrix = matrix;
 
 				_pageLeft = new UIButton();
-				_pageLeft.SetSprite(GameMain.I.UISprite, 14, rAnchor.At.TopRight, -50);
+				_pageLeft.SetSprite(GameMain.I.UISprite, (int)CommonUICut.LeftPage, rAnchor.At.TopRight, -50);
 				_pageRight = new UIButton();
-				_pageRight.SetSprite(GameMain.I.UISprite, 15, rAnchor.At.TopLeft, -50);
+				_pageRight.SetSprite(GameMain.I.UISprite, (int)CommonUICut.RightPage, rAnchor.At.TopLeft, -50);
 
 				_pageLeft.SetPosition(matrix.M41, matrix.M42, 0);
 				_pageRight.SetPosition(matrix.M41 + _pageText.Bounds.width, matrix.M42, 0);
@@ -286,7 +286,7 @@ namespace JaldaVel {
 				_pageList.SetSize(title.width, title.height);
 			}
 
-			_cursor = GameMain.I.UISprite.GetSprite(12, rAnchor.At.MiddleRight, -50, true);
+			_cursor = GameMain.I.UISprite.GetSprite((int)CommonUICut.Finger, rAnchor.At.MiddleRight, -50, true);
 
 			_pageList.SetPage(0);
 

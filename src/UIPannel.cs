@@ -221,9 +221,9 @@ namespace JaldaVel
         public void Create()
         {
             //Load UI Sprite
-            rIFile file = _resTag.Get<rResourceFile>(32, "Common");
+            rIFile file = _resTag.Get<rResourceFile>((int)JaldaVel.Data.ResourceID.UI_cut, "Common");
             file.ReadAllWait();
-            rTexture tex = _resTag.Get<rTexture>(33, "Common");
+            rTexture tex = _resTag.Get<rTexture>((int)JaldaVel.Data.ResourceID.UI_tex, "Common");
             tex.SetFilter(rTextureFilterMode.Nearest, rTextureFilterMode.Nearest, rTextureFilterMode.Nearest);
             _ui.Initialize(tex, file.Buffer, false);
             //Add side window BG
@@ -233,7 +233,7 @@ namespace JaldaVel
             // screen edge.
             sprite = _ui.GetSprite((int)JaldaVel.Data.CommonUICut.SideRight, rAnchor.At.TR, -101f, true);
             sprite.Matrix.M41 = 960f;
-            SidePanelLength = _ui.GetData(39).Width;
+            SidePanelLength = _ui.GetData((int)JaldaVel.Data.CommonUICut.SideLeft).Width;
 
             JaldaVel.Data.CommonUICut atak = JaldaVel.Data.CommonUICut.AttackSearchE;
             JaldaVel.Data.CommonUICut rest = JaldaVel.Data.CommonUICut.RestE;
