@@ -83,11 +83,11 @@ namespace JaldaVel {
 			sprite.SetTexture(_textures[(int)id], true);
 			sprite.SetZ(-71);
 			// Anchored bottom-right, so this puts the sprite's bottom edge at y = 544.
-			sprite.Matrix.M42 = 544;			//B
+			sprite.Matrix.M42 = Data.Def.TargetScreenHeight;			//B
 
-			float start = 1380;
-			float end = 800;
-			float dur = 0;
+			float start = Data.Def.BustupOutX;
+			float end = Data.Def.BustupInX;
+			float dur = Data.Def.BustupInTime;
 
 			// The current portrait is handed to the outgoing slot first, so the new one can take
 			// the incoming slot without losing the old sprite.
@@ -104,9 +104,9 @@ namespace JaldaVel {
 			if (_inBustup == null)
 				return true;
 
-			float end = 1380;
-			float start = 800;
-			float dur = 0.6f;
+			float end = Data.Def.BustupOutX;
+			float start = Data.Def.BustupInX;
+			float dur = Data.Def.BustupOutTime;
 
 			if (_outBustup != null)
 				_outBustup.Dispose();

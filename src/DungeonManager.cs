@@ -613,15 +613,15 @@ namespace JaldaVel
 							// ReviveUsedJewel grows by 30 so a version-mismatch resume can refund
 							// it. Recording Revive before saving keeps the replayed list
 							// consistent with the deducted jewels.
-							if(30 <= GameMain.I.GameData.User.Jewel){
+							if(Data.DungeonData.RevivalNeedJewel <= GameMain.I.GameData.User.Jewel){
 								GameMain.I.ScriptManager.Target = _player;
 								GameMain.I.ScriptManager.LoadAndStart( Data.ResourceID.Revive_dat );
 								_player.Revive();
-								GameMain.I.GameData.User.Jewel -= 30;
+								GameMain.I.GameData.User.Jewel -= Data.DungeonData.RevivalNeedJewel;
 								GameMain.I.MessageWindow.Open( true );
 								GameMain.I.MessageWindow.Clear();
 								GameMain.I.MessageWindow.Close();
-								GameMain.I.GameData.Dungeon.ReviveUsedJewel += 30;
+								GameMain.I.GameData.Dungeon.ReviveUsedJewel += Data.DungeonData.RevivalNeedJewel;
 								GameMain.I.GameData.Dungeon.ReviveTimes += 1;
 								Record( DungeonData.ActionType.Revive, 0 );
 								GameMain.I.SaveGameSaveData(0);

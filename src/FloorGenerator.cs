@@ -57,22 +57,22 @@ namespace JaldaVel
                 // (40-2-10)/3 = 9. If a size falls short, the width is raised to the smallest that
                 // fits, and a column of areas is dropped whenever that width would exceed
                 // WidthMax.
-                if (((w - 2 - (dw - 1) * 5) / dw) < ROOM_MIN_LENGTH)
+                if (((w - 2 - (dw - 1) * ROOM_MIN_SPAN) / dw) < ROOM_MIN_LENGTH)
                 {
                     while (true)
                     {
-                        w = 2 + ((dw - 1) * 5) + (ROOM_MIN_LENGTH * dw);
+                        w = 2 + ((dw - 1) * ROOM_MIN_SPAN) + (ROOM_MIN_LENGTH * dw);
                         if (w <= data.WidthMax) break;
                         dw--;
                     }
                 }
                 // The height reserves 3 rows at the top and 1 at the bottom. With dh=2, the
                 // fallback height is 4+5+8 = 17, and (17-1-(3+5))/2 = 4 just meets the minimum.
-                if (((h - 1 - ((3) + (dh - 1) * 5)) / dh) < ROOM_MIN_LENGTH)
+                if (((h - 1 - (AREA_SPAN_UP_LENGTH + (dh - 1) * ROOM_MIN_SPAN)) / dh) < ROOM_MIN_LENGTH)
                 {
                     while (true)
                     {
-                        h = ROOM_MIN_LENGTH + ((dh - 1) * 5) + (ROOM_MIN_LENGTH * dh);
+                        h = ROOM_MIN_LENGTH + ((dh - 1) * ROOM_MIN_SPAN) + (ROOM_MIN_LENGTH * dh);
                         if (h <= data.HeightMax) break;
                         dh--;
                     }
@@ -86,7 +86,7 @@ namespace JaldaVel
             // This repeats the caller's size rule so that direct calls with fixed sizes are
             // rejected before any array is built.
             if (((width - 2 - (divx - 1) * ROOM_MIN_SPAN) / divx) < ROOM_MIN_LENGTH ||
-                ((height - 1 - (AREA_SPAN_UP_LENGTH + (divy - 1) * 5)) / divy) < ROOM_MIN_LENGTH)
+                ((height - 1 - (AREA_SPAN_UP_LENGTH + (divy - 1) * ROOM_MIN_SPAN)) / divy) < ROOM_MIN_LENGTH)
                 return false;
 
             _tileMap = new TileType[width, height];

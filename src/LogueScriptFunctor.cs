@@ -442,7 +442,7 @@ namespace JaldaVel
 			{
 				case Constant.Set:
 					// Takes savings from scenario flag 48 before starting the next script.
-					GameMain.I.GameData.Town.Savings = GameMain.I.GameData.Scenario.Flags[48];
+					GameMain.I.GameData.Town.Savings = GameMain.I.GameData.Scenario.Flags[(int)ScenarioFlagID.GameSavings];
 					ResourceID id = (ResourceID)script.GetParamWithFlagConvert(line, script.Pos++);
 					_manager.LoadAndStart(id, false);
 					line.State = Sentence.EState.Wait;

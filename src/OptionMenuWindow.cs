@@ -132,27 +132,27 @@ namespace JaldaVel
 				return true;
 			}
 
-			GameMain.I.GameData.Option.Bgm = (_selects[0].SelectNo == 0);
-			GameMain.I.GameData.Option.Se = (_selects[1].SelectNo == 0);
-			GameMain.I.GameData.Option.StepAttack = (_selects[2].SelectNo == 0);
-			GameMain.I.GameData.Option.StepMove = (_selects[3].SelectNo == 0);
-			GameMain.I.GameData.Option.BattleViewMode = (OptionData.BattleView)_selects[4].SelectNo;
+			GameMain.I.GameData.Option.Bgm = (_selects[BGM].SelectNo == 0);
+			GameMain.I.GameData.Option.Se = (_selects[SE].SelectNo == 0);
+			GameMain.I.GameData.Option.StepAttack = (_selects[StepAttack].SelectNo == 0);
+			GameMain.I.GameData.Option.StepMove = (_selects[StepMove].SelectNo == 0);
+			GameMain.I.GameData.Option.BattleViewMode = (OptionData.BattleView)_selects[BattleView].SelectNo;
 			
 			// The illustration mode is saved only when it is unlocked, and the bustup cache is
 			// cleared only if the mode actually changed.
 			if (GameMain.I.GameData.User.UnlockIllustTouch)
 			{
-				if ((GameMain.I.GameData.Option.IsCusual ? 0 : 1) != _selects[5].SelectNo)
+				if ((GameMain.I.GameData.Option.IsCusual ? 0 : 1) != _selects[Illust].SelectNo)
 				{
-					GameMain.I.GameData.Option.IsCusual = (_selects[5].SelectNo == 0);
+					GameMain.I.GameData.Option.IsCusual = (_selects[Illust].SelectNo == 0);
 					GameMain.I.ScriptManager.BustupManager.ClearResource();		// キャッシュ再作成
 				}
 			}
 
 			// A costume that is still locked is never saved; the previous costume stays in effect.
-			if ((GameMain.I.GameData.User.UnlockCostume[_selects[6].SelectNo]) && (int)GameMain.I.GameData.Option.Cosutume != _selects[6].SelectNo)
+			if ((GameMain.I.GameData.User.UnlockCostume[_selects[Costume].SelectNo]) && (int)GameMain.I.GameData.Option.Cosutume != _selects[Costume].SelectNo)
 			{
-				GameMain.I.GameData.Option.Cosutume = (CostumeType)_selects[6].SelectNo;
+				GameMain.I.GameData.Option.Cosutume = (CostumeType)_selects[Costume].SelectNo;
 				_rootMenu.Owner.CharacterRenderer.SetCostume();
 				GameMain.I.ScriptManager.BustupManager.ClearResource();		// キャッシュ再作成
 			}
@@ -176,11 +176,11 @@ namespace JaldaVel
 			
 			// BGM and SE are applied while the cursor is on their row, so the change is heard
 			// before the menu closes.
-			if (_window.CursorNo == 0)
+			if (_window.CursorNo == BGM)
 			{
 				GameMain.I.GameData.Option.Bgm = (_selects[_window.CursorNo].SelectNo == 0); 
 			}
-			if (_window.CursorNo == 1)
+			if (_window.CursorNo == SE)
 			{
 				GameMain.I.GameData.Option.Se = (_selects[_window.CursorNo].SelectNo == 0);
 			}

@@ -242,7 +242,7 @@ namespace JaldaVel
 			// Gold is added to savings before it is zeroed. Flag 48 mirrors the new total for the
 			// scenario.
 			GameMain.I.GameData.Town.Savings += this.Gold;
-			GameMain.I.GameData.Scenario.Flags[48] = GameMain.I.GameData.Town.Savings;
+			GameMain.I.GameData.Scenario.Flags[(int)ScenarioFlagID.GameSavings] = GameMain.I.GameData.Town.Savings;
 			this.Gold = 0;
 
 			// ロストで落とすのは保険以外

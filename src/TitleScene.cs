@@ -266,9 +266,9 @@ namespace JaldaVel
 					if( _yesnoBranch.SelectNo == 0 )
 					{// やり直す
 						// Retrying the interrupted run costs 30 jewels.
-						if( ( 30 ) <= GameMain.I.GameData.User.Jewel )
+						if( Data.DungeonData.ResetRestartNeedJewel <= GameMain.I.GameData.User.Jewel )
 						{// 足りる
-							GameMain.I.GameData.User.Jewel -= 30;
+							GameMain.I.GameData.User.Jewel -= Data.DungeonData.ResetRestartNeedJewel;
 							DungeonScene.InitData init = new DungeonScene.InitData();
 							init.dungeon = GameMain.I.GameData.Dungeon.DungeonID;
 							init.isLoad = true;
