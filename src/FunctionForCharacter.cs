@@ -180,7 +180,7 @@ namespace JaldaVel
 					isExecute = inhibition = true;
 					// Condition names are looked up 18 entries after the condition number, so
 					// condition 3 reads text entry 21.
-					addObject = GameMain.I.TextManager.GetText((TextD)(18 + param));
+					addObject = GameMain.I.TextManager.GetText((TextD)((int)TextD.Condition_001 + param));
 				}
 				break;
 			case FunctionType.GoodCondition: // 良いバッドステータス
@@ -188,7 +188,7 @@ namespace JaldaVel
 				if (0 <= param)
 				{
 					Target.Status.RecoveryCondition((ConditionType)param);
-					addObject = GameMain.I.TextManager.GetText((TextD)(18 + param));
+					addObject = GameMain.I.TextManager.GetText((TextD)((int)TextD.Condition_001 + param));
 				}
 				// 全て処理
 				else

@@ -53,7 +53,7 @@ namespace JaldaVel
 			// 記号で空白に置き換える
 			for (int i = 0, len = 10; i < len; i++)
 			{
-				string text = GameMain.I.TextManager.GetText((TextC)(399 + i));
+				string text = GameMain.I.TextManager.GetText((TextC)((int)TextC.HelpText_001 + i));
 				// Texts of one character or fewer are skipped, so an unused slot among the 10 does
 				// not become an empty page.
 				if (false == string.IsNullOrEmpty(text) && 1 < text.Length)

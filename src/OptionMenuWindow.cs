@@ -88,7 +88,7 @@ namespace JaldaVel
 			{
 				// Labels come from TextC values taken consecutively from 9, one per row: BGM uses
 				// 9 and Costume uses 15.
-				_selects[i] = new SelectableText(_window, i, GameMain.I.TextManager.GetText((TextC)(9 + i)));
+				_selects[i] = new SelectableText(_window, i, GameMain.I.TextManager.GetText((TextC)((int)TextC.Menu_Option_001 + i)));
 			}
 
 			if (GameMain.I.GameData.User.UnlockIllustTouch == false)

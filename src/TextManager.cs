@@ -22,7 +22,7 @@ namespace JaldaVel
         /// One database per TextResourceID; the ID's integer value is the index, so the enum must
         /// stay within 0 to 4.
         /// </summary>
-        private rDatabase<TextData>[] _db = new rDatabase<TextData>[5];
+        private rDatabase<TextData>[] _db = new rDatabase<TextData>[(int)TextResourceID.Max];
 
         public bool IsReady
         {
@@ -229,7 +229,7 @@ namespace JaldaVel
 		{
 			// Out-of-range IDs return an empty string rather than reaching the database; the bound
 			// is that table's entry count.
-			if ((int)text < 0 || 479 <= (int)text)
+			if ((int)text < 0 || (int)TextC.Max <= (int)text)
 			{
 				return "";
 			}
@@ -243,7 +243,7 @@ namespace JaldaVel
 		}
 		public string GetText(TextD text)
 		{
-			if ((int)text < 0 || 307 <= (int)text)
+			if ((int)text < 0 || (int)TextD.Max <= (int)text)
 			{
 				return "";
 			}
@@ -257,7 +257,7 @@ namespace JaldaVel
 		
 		public string GetText(TextEC text)
 		{
-			if ((int)text < 0 || 521 <= (int)text)
+			if ((int)text < 0 || (int)TextEC.Max <= (int)text)
 			{
 				return "";
 			}
@@ -270,7 +270,7 @@ namespace JaldaVel
 		}
 		public string GetText(TextE1 text)
 		{
-			if ((int)text < 0 || 532 <= (int)text)
+			if ((int)text < 0 || (int)TextE1.Max <= (int)text)
 			{
 				return "";
 			}
