@@ -305,8 +305,7 @@ namespace JaldaVel {
 
 			// Only the quads written this frame are counted, so Render draws none of the stale
 			// slots left from earlier frames.
-			var objNum = vertIdx / 4;
-			_objectNum = objNum;
+			_objectNum = vertIdx / 4;
 			_vbObject.Bind(_vertexObject, 0, 0, vertIdx);
 		}
 

@@ -344,8 +344,7 @@ namespace JaldaVel
         /// <returns>成功したかどうか</returns>
         public bool Copy(int OrgEftID, int SetEftID, int loopNum)
         {
-            bool result = _effect2d.CopyData(OrgEftID, SetEftID, loopNum);
-            return result;
+            return _effect2d.CopyData(OrgEftID, SetEftID, loopNum);
         }
 
         /// <summary>

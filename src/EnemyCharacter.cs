@@ -704,8 +704,7 @@ namespace JaldaVel
 					// The check-only pass picks the index and the real pass reuses it.
 					if (DungeonCharacter.sNormalAttack.IsCheckOnly)
 					{ _skillRandomIndex = GameMain.I.Random.Next(0, count - 1); }
-					int random = _skillRandomIndex;
-					var f = _status.SkillData.Func[random];
+					var f = _status.SkillData.Func[_skillRandomIndex];
 					if (f.Param==0)
 					{ f.Param = _status.EnemyData.Skill.Param; }
 					DungeonCharacter.sNormalAttack.Initialize(this, target, f, name);

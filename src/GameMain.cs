@@ -443,9 +443,7 @@ namespace JaldaVel
 
 		protected override bool IsReady()
 		{
-			bool result = true;
-
-			return result;
+			return true;
 		}
 
 		protected override void Start()

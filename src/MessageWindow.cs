@@ -308,9 +308,7 @@ namespace JaldaVel
 					}
 					else {
 						// ページ送りイージング中
-						float	prev = _scrollEase.Current;
 						_scrollEase.Add(dlt);
-						float	now = _scrollEase.Current;
 						rMatrix4	mtx = _textSprite.Matrix;
 						// While the scroll runs, only the shared package matrix moves. The cast to
 						// int keeps the text on whole pixels.

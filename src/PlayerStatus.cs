@@ -452,8 +452,7 @@ namespace JaldaVel
 			PlayerData = data;
 
 			// レベル
-			int lv = GetLevel();
-			_level = lv;
+			_level = GetLevel();
 		}
 
 		//! 自然回復
