@@ -12,7 +12,6 @@ namespace JaldaVel
         private bool _isRegist = false;
         private float _timer = -1;
         private int _initSelect;
-        private bool _isSelfActor = false;
 		
 		public bool IsSelected {
 			get {
@@ -73,15 +72,11 @@ namespace JaldaVel
 		public void Dispose()
 		{
 			// Only unregister when Open registered the menu, since registration happens only with
-			// auto set.
+			// auto set. The wait overload registers this object as the actor, the others the menu.
 			if(_isRegist) {
 				GameMain.I.RootLayer.Remove(_branchMenu);
-				if(_isSelfActor) {
-					GameMain.I.ActorManager.Remove(this);
-				}
-				else {
-					GameMain.I.ActorManager.Remove(_branchMenu);
-				}
+				GameMain.I.ActorManager.Remove(_branchMenu);
+				GameMain.I.ActorManager.Remove(this);
 			}
 			
 			_branchMenu.Dispose();
@@ -133,7 +128,6 @@ namespace JaldaVel
 				GameMain.I.RootLayer.Regist(_branchMenu, 8, "Branch");
 				GameMain.I.ActorManager.Regist(this, 0);
 				_isRegist = true;
-				_isSelfActor = true;
 			}
 			
 			_branchMenu.CanCancel = canCancel;
