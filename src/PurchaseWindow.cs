@@ -449,12 +449,13 @@ namespace JaldaVel
 
 		public bool Create()
 		{
+			_explainMenu=new ItemExplainMenuWindow(_owner);
+			_explainMenu.Create();
+
 			// An empty catalog builds only the explain window, and Open, Update and Dispose then
 			// use the list menus set up by the field initialisers instead.
 			if (_catalog.Count<=0)
 			{
-				_explainMenu=new ItemExplainMenuWindow(_owner);
-				_explainMenu.Create();
 				return false;
 			}
 			// メニュー
@@ -472,9 +473,6 @@ namespace JaldaVel
 			_priceMenu.Create();
 			_priceMenu.IsFocus=false;
 			_priceMenu.IsSelectVisible=false;
-			
-			_explainMenu=new ItemExplainMenuWindow(_owner);
-			_explainMenu.Create();
 
 
 			return false;
