@@ -393,7 +393,6 @@ namespace Alvanix.rLib
             for (int i = 0; i < destData.AnimeData.Length; i++)
             {
                 destData.AnimeData[i] = new rEffectAnimeData();
-                destData.AnimeData[i].C_Data_ID = srcData.AnimeData[i].C_Data_ID;
                 destData.AnimeData[i].Cut_ID = srcData.AnimeData[i].Cut_ID;
                 destData.AnimeData[i].Priority = srcData.AnimeData[i].Priority;
                 destData.AnimeData[i].StartFrame = srcData.AnimeData[i].StartFrame;
