@@ -41,7 +41,8 @@ namespace JaldaVel.Tests
 		}
 
 		// Lines with no effect (unknown function, scp WarehouseItemAdd, Stack, a flag alone) finish, and a
-		// goto from the second line of a frame jumps over the line after it.
+		// goto from the second line of a frame jumps over the line after it; an If whose first comparison is false
+		// runs its statement when the one after Or is true.
 		[Fact]
 		public void ScriptLinesFinishAndAGotoInAFrameJumps()
 		{
@@ -57,17 +58,19 @@ namespace JaldaVel.Tests
 					Chk, (int)Operator.ParamEnd, Sys, (int)Command.Goto, Num, 7 },
 				new[] { -1, Flg, 52, Chk, (int)Operator.Assign, Num, 1 },
 				new[] { -1, Sys, (int)Command.Label, Num, 7 },
-				new[] { -1, Flg, 53, Chk, (int)Operator.Assign, Num, 1 } };
+				new[] { -1, Flg, 53, Chk, (int)Operator.Assign, Num, 1 },
+				new[] { -1, Sys, (int)Command.If, Chk, (int)Operator.ParamStart, Flg, 51, Chk, (int)Operator.Equal, Num, 0,
+					Chk, (int)Operator.Or, Flg, 51, Chk, (int)Operator.Equal, Num, 1, Chk, (int)Operator.ParamEnd, Flg, 54, Chk, (int)Operator.Assign, Num, 1 } };
 			var vm = new Script.Manager();
 			ScriptData script = vm.Load(new rDataBuffer(Assemble(lines)));
 			script.Functor = new LogueScriptFunctor(game.ScriptManager);
 			script.Loader = game.ScriptManager.Loader;
 			int[] f = game.GameData.Scenario.Flags;
-			f[51] = f[52] = f[53] = 0;
+			f[51] = f[52] = f[53] = f[54] = 0;
 			Script.Manager.State state = Script.Manager.State.Busy;
 			for (int i = 0; i < 30 && state == Script.Manager.State.Busy; i++) state = vm.FuncActive(script, 1 / 60f);
 			Assert.Equal(Script.Manager.State.Finish, state);
-			Assert.Equal(new[] { 1, 0, 1 }, new[] { f[51], f[52], f[53] });
+			Assert.Equal(new[] { 1, 0, 1, 1 }, new[] { f[51], f[52], f[53], f[54] });
 		}
 
 		// The compiled form Analyzer reads (tools/mkres.py): each line is its stack, then semantics/value pairs.

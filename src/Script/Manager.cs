@@ -323,6 +323,8 @@ namespace JaldaVel.Script
                                     break;
                                 }
                                script.Pos++;
+                               // 不成立ならば右辺を判定する
+                               isTrue = true;
                             }
                             else if ( op == Operator.And )
                             {
