@@ -875,8 +875,9 @@ namespace JaldaVel
             if (JudgeRand(100, _data.MiddleRoom))
             {
                 // At most one kind of merge happens per floor. A horizontal pair draws x up to
-                // divx-2 so that the partner column exists.
-                if (GetRand(0, 1) == 0) // 横につなげる
+                // divx-2 so that the partner column exists; a grid one area wide or high takes the
+                // direction that has one.
+                if (1 < divx && (divy == 1 || GetRand(0, 1) == 0)) // 横につなげる
                 {
                     _middleRoomW.x = (short)GetRand(0, divx - 2);
                     _middleRoomW.y = (short)GetRand(0, divy - 1);
@@ -893,7 +894,7 @@ namespace JaldaVel
                     isCreateRoom[_middleRoomH.x, _middleRoomH.y + 1] = true;
                 }
             }
-            else if (JudgeRand(100, _data.LargeRoom))
+            else if (1 < divx && 1 < divy && JudgeRand(100, _data.LargeRoom))
             {
                 _largeRoom.x = (short)GetRand(0, divx - 2);
                 _largeRoom.y = (short)GetRand(0, divy - 2);
