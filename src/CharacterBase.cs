@@ -246,9 +246,11 @@ namespace JaldaVel {
 			if( _move ) {
 				_move &= _posXEase.Add( dt );
 				_move &= _posYEase.Add( dt );
-				_renderPos.X = _posXEase.Current;
-				_renderPos.Y = _posYEase.Current;
+				RenderPos = new Alvanix.rLib.rVector2( _posXEase.Current, _posYEase.Current );
 				_renderer.SetPosition( _renderPos );
+				if( _mimicRenderer != null ) {
+					_mimicRenderer.SetPosition( _renderPos );
+				}
 			}
 			if( AttachCamera != null ) {
 				FollowCamera();
@@ -386,6 +388,9 @@ namespace JaldaVel {
 			RenderPos = renderpos;
 			_move = false;
 			_renderer.SetPosition( renderpos );
+			if( _mimicRenderer != null ) {
+				_mimicRenderer.SetPosition( renderpos );
+			}
 		}
 		public virtual void SetPosition( TilePos pos ) {
 			SetPosition( pos, Map.GetRenderPos( pos ) );

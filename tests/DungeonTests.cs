@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Alvanix.rLib;
 using JaldaVel.Data;
 using Xunit;
@@ -82,6 +83,16 @@ namespace JaldaVel.Tests
 					if (seed % 6 == 3) Assert.True(charas.Count(c => c.Status.IsSleep) >= 9);	// its monster house (100%)
 					Assert.Equal(seed % 6 == 4, charas.Any(c => c.Team == Team.Neutral));	// the chapman on the fifth floor
 				}
+				// a grid one area wide or high: a merged middle or large room needs its partner area
+				foreach (int[] div in new[] { new[] { 1, 3 }, new[] { 3, 1 } })
+					foreach (bool large in new[] { false, true })
+						for (int seed = 1; seed <= 10; seed++)
+						{
+							GameMain.I.Random.Reset(seed);
+							Assert.True(new FloorGenerator().Generate(new FloorData { WidthMin = 40, WidthMax = 40, HeightMin = 30, HeightMax = 30,
+								DivRowMin = (byte)div[0], DivRowMax = (byte)div[0], DivColumnMin = (byte)div[1], DivColumnMax = (byte)div[1],
+								MiddleRoom = (ushort)(large ? 0 : 100), LargeRoom = 100 }));
+						}
 			}
 			finally
 			{
@@ -208,6 +219,16 @@ namespace JaldaVel.Tests
 				enemy.Status.SetCondition(ConditionFactory.Create(ConditionType.Slow, enemy, null));	// replaces Fast
 				Assert.Equal(0, actions());
 				Assert.Equal(1, actions());
+
+				// a disguised enemy (as the player's hallucination draws it) takes its disguise along when it moves
+				var disguise = new FieldCharacterRenderer(enemy, GameMain.I.Database.CharacterDB.GetData(0));
+				enemy.Mimic(disguise);
+				float x = enemy.RenderPos.x;
+				Assert.True(enemy.Move(new TilePos(1, 0)));
+				while (enemy.IsMove) enemy.Update(1 / 60f);
+				Assert.NotEqual(x, enemy.RenderPos.x);
+				var shadow = (rSprite)typeof(CharacterRenderer).GetField("_shadow", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(disguise);
+				Assert.Equal(enemy.RenderPos.x, shadow.Matrix.M41);
 			}
 			finally
 			{
