@@ -32,13 +32,16 @@ namespace JaldaVel {
 		public Alvanix.rLib.rVector2 Size;
 		
 		/// <summary>
-		/// Setting the render position also moves the disguise sprite, using the tile row for depth
-		/// so characters lower on the map draw in front.
+		/// Setting the render position also moves the disguise (a renderer, or a sprite using the
+		/// tile row for depth so characters lower on the map draw in front).
 		/// </summary>
 		public Alvanix.rLib.rVector2 RenderPos {
 			get { return _renderPos; }
 			protected set {
 				_renderPos = value;
+				if( _mimicRenderer != null ) {
+					_mimicRenderer.SetPosition( value );
+				}
 				if( _mimicSprite != null ) {
 					_mimicSprite.Matrix.M41 = value.x;
 					_mimicSprite.Matrix.M42 = value.y;
@@ -248,9 +251,6 @@ namespace JaldaVel {
 				_move &= _posYEase.Add( dt );
 				RenderPos = new Alvanix.rLib.rVector2( _posXEase.Current, _posYEase.Current );
 				_renderer.SetPosition( _renderPos );
-				if( _mimicRenderer != null ) {
-					_mimicRenderer.SetPosition( _renderPos );
-				}
 			}
 			if( AttachCamera != null ) {
 				FollowCamera();
@@ -388,9 +388,6 @@ namespace JaldaVel {
 			RenderPos = renderpos;
 			_move = false;
 			_renderer.SetPosition( renderpos );
-			if( _mimicRenderer != null ) {
-				_mimicRenderer.SetPosition( renderpos );
-			}
 		}
 		public virtual void SetPosition( TilePos pos ) {
 			SetPosition( pos, Map.GetRenderPos( pos ) );
